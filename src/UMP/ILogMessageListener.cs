@@ -1,0 +1,10 @@
+namespace UMP
+{
+    /// <summary>
+    /// Receives log entries from the media player.
+    /// </summary>
+    public interface ILogMessageListener
+    {
+        void OnLogMassage(PlayerManagerLogs.PlayerLog message);
+    }
+}

@@ -1,0 +1,223 @@
+using UnityEngine;
+//在engine和物体之间控制镜头，超出engine和物体连线转动镜头
+//用构造函数创建的脚本需要继承mono，使用Create创建
+public class ZENDENIACameraControlCenter1 : MonoBehaviour
+{
+
+    //旋转中心
+    Camera cam;
+    Transform traModel;
+    //鼠标左键在物体平面上的移动速度比值
+    public float fRate;
+    public float fScrollMax;
+    public float fScrollMin;
+    public float fAngleCameraRotateXMin;
+    public float fAngleCameraRotateXMax;
+    public bool isAutoRotate = false;
+    //左键按下
+    bool isLeft = false;//左侧鼠标或左侧手势
+    bool isRight = false;
+    Vector3 posOneTouchLast = Vector3.zero;
+    float fDoubleTouchDisLast = 0f;
+    Vector3 posCenter;
+    public Bounds bound =
+        new Bounds(Vector3.zero, new Vector3(1000000, 1000000, 1000000));
+
+    //摄像机，旋转中心，鼠标拖动时的移动速度比，滚轮缩放速度比，卷滚缩放最大值，卷滚缩放最小值
+    public static ZENDENIACameraControlCenter1 Create(Camera cam, Transform traModel, Bounds bound,
+        float fRate = 1f,
+        float fScrollMax = 100f,
+        float fScrollMin = 1f,
+        float fAngleCameraRotateXMax = 85f,
+        float fAngleCameraRotateXMin = 15f,
+        bool isAutoRotate = false)
+    {
+        ZENDENIACameraControlCenter1 ccc = cam.gameObject.AddComponent<ZENDENIACameraControlCenter1>();
+        ccc.cam = cam;
+        ccc.fRate = fRate;
+        ccc.traModel = traModel;
+        ccc.fScrollMax = fScrollMax;
+        ccc.fScrollMin = fScrollMin;
+        ccc.fAngleCameraRotateXMax = fAngleCameraRotateXMax;
+        ccc.fAngleCameraRotateXMin = fAngleCameraRotateXMin;
+        // posCenter is computed at creation but is not read by this class's movement code.
+        ccc.posCenter = ccc.getWorldPositionInObjPlaneWithScreenPosition(new Vector3(Screen.width / 2, Screen.height / 2, 0), traModel.position);
+        ZENDENIA.getPropertyOriginal(cam, "fieldOfView");
+        ZENDENIA.getPropertyOriginal(cam.transform, "position");
+        ZENDENIA.getPropertyOriginal(cam.transform, "rotation");
+        ccc.isAutoRotate = isAutoRotate;
+        ccc.bound = bound;
+        return ccc;
+    }
+
+    //更新
+    void Update()
+    {
+        //触控板/鼠标操作
+        if (Input.GetMouseButtonDown(0))
+        {
+            isLeft = true;
+            posOneTouchLast = Input.mousePosition;
+        }
+        if (Input.GetMouseButtonUp(0))
+        {
+            isLeft = false;
+            posOneTouchLast = Vector3.zero;
+            fDoubleTouchDisLast = 0;
+        }
+        if (Input.GetMouseButtonDown(1))
+        {
+            isRight = true;
+        }
+        if (Input.GetMouseButtonUp(1))
+        {
+            isRight = false;
+            fDoubleTouchDisLast = 0;
+            posOneTouchLast = Vector3.zero;
+        }
+        //触控板匹配
+        if (!Input.mouseScrollDelta.Equals(Vector2.zero))
+        {
+            OnScaleCamera(Input.mouseScrollDelta.y * Time.deltaTime * 150);
+        }
+        else
+        {
+            //缩放
+            if (Input.touchCount == 2
+                && (Input.GetTouch(0).phase == TouchPhase.Moved || Input.GetTouch(1).phase == TouchPhase.Moved))
+            {
+                fDoubleTouchDisCurrent = Vector2.Distance(Input.GetTouch(0).position, Input.GetTouch(1).position);
+                float t = (fDoubleTouchDisLast - fDoubleTouchDisCurrent) * 0.1f;
+                if (fDoubleTouchDisLast != 0f)
+                {
+                    OnScaleCamera(t);//缩放摄像机
+                }
+                fDoubleTouchDisLast = fDoubleTouchDisCurrent;
+            }
+            else
+            {
+                if (isLeft && !isRight && !posOneTouchLast.Equals(Vector3.zero))
+                {
+                    if (!Input.mousePosition.Equals(posOneTouchLast))
+                    {
+                        // Vertical drag is damped to 0.2 of the pixel movement and then used as a
+                        // height change in world units.
+                        float fMoveY = (Input.mousePosition.y - posOneTouchLast.y) * 0.2f;
+                        float fMoveX = (Input.mousePosition.x - posOneTouchLast.x) * 1;
+                        //如果要y上移动:往上永远不能看见sky
+                        if (Mathf.Abs(fMoveX) <= Mathf.Abs(fMoveY))
+                        {
+                            // Dragging up lowers the camera, because of the sign.
+                            Vector3 posMov = new Vector3(0, -fMoveY, 0);
+                            OnMove(posMov);
+                        }
+                        else
+                        {
+                            cam.transform.RotateAround(traModel.position, Vector3.up, -fMoveX / Screen.width * 360);
+                        }
+                        posOneTouchLast = Input.mousePosition;
+                        if (isAutoRotate)
+                        {
+                            isAutoRotate = false;
+                            // Auto-spin pauses during a drag and is switched back on by a delayed
+                            // callback.
+                            ZENDENIA.DelayLoop(1, 10, (index) =>
+                             {
+                                 isAutoRotate = true;
+                             }
+                            );
+                        }
+                    }
+                }
+            }
+        }
+        if (isAutoRotate)
+        {
+            cam.transform.RotateAround(traModel.position, Vector3.up, Time.deltaTime);
+        }
+    }
+
+    //缩放，正数放大，负数缩小
+    private void OnScaleCamera(float delta)
+    {
+        float size = cam.fieldOfView;
+        size += delta * Time.deltaTime * fRate * 60;
+        if (size <= fScrollMax && size >= fScrollMin)
+        {
+            cam.fieldOfView = size;
+        }
+    }
+    //------------------以下是辅助方法
+    //求取鼠标点在指定物体平面平行切面上的交点
+    //获取物体平面屏幕坐标的世界坐标
+    Vector3 getWorldPositionInObjPlaneWithScreenPosition(Vector3 pScreen, Vector3 pObj)
+    {
+        //求屏幕到平面：摄像机位置到物体所在平面位置上的射线
+        Ray pScreenRay = cam.ScreenPointToRay(new Vector3(pScreen.x, pScreen.y));
+        //摄像机位置到物体平面位置的射线长度
+        float dis = (Vector3.Dot(traModel.position - cam.transform.position, traModel.up))
+                            / (Vector3.Dot(pScreenRay.direction.normalized, traModel.up));//利用了摄像机到屏幕坐标的射线方向已标准化
+        //射线从原点沿Ray方向射击长度 = dis 的距离 就是碰到物体平面的情况
+        return dis * pScreenRay.direction.normalized + cam.transform.position;
+    }
+
+    //绕中心点旋转的角度
+    float getAngle_360(Vector2 from_, Vector2 to_)
+    {
+        //对边
+        float dValue = from_.x - to_.x;
+        //临边
+        float tValue = from_.y - to_.y;
+        //斜边
+        float xValue = Mathf.Sqrt(Mathf.Pow(dValue, 2) + Mathf.Pow(tValue, 2));
+        //夹角的cos值
+        float cValue = Mathf.Acos(dValue / xValue);
+        //夹角的Y值
+        float angle = 180 / (Mathf.PI / cValue);
+        if (tValue < 0)
+        {
+            angle = -angle;
+        }
+        else if (tValue == 0 && dValue < 0)
+        {
+            angle = 180;
+        }
+        return angle;
+    }
+    //恢复至用户保存的初始状态
+    public void revert()
+    {
+        cam.fieldOfView = (float)ZENDENIA.getPropertyOriginal(cam, "fieldOfView");
+        cam.transform.position = (Vector3)ZENDENIA.getPropertyOriginal(cam.transform, "position");
+        cam.transform.rotation = (Quaternion)ZENDENIA.getPropertyOriginal(cam.transform, "rotation");
+    }
+    float fDoubleTouchDisCurrent = 0;
+    private void OnDisable()
+    {
+        isLeft = false;
+        isRight = false;
+    }
+    //鼠标y移动时
+    public virtual void OnMove(Vector3 posMov)
+    {
+        Vector3 target = cam.transform.position;
+        target += posMov * fRate;
+        // The bound check here is the only thing limiting how far the vertical movement can go.
+        if (bound.Contains(target))
+        {
+            cam.transform.position = target;
+            return;
+        }
+        else
+        {
+            //摄像机超出范围时 摄像机还是回到了范围内
+            if (!bound.Contains(cam.transform.position)
+                && Vector3.Distance(target, traModel.position) < Vector3.Distance(cam.transform.position, traModel.position))
+            {
+                cam.transform.position = target;
+                return;
+            }
+        }
+    }
+
+}
