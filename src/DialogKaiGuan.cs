@@ -47,9 +47,9 @@ public class DialogKaiGuan : UIDialogBase
     /// </summary>
     public override void OnBackPressed()
     {
-        UIRootMain.Instance.hrxx_zonghelou.gameObject.SetActive(true);
-        UIRootMain.Instance.hrxx_jiaoxuelou.gameObject.SetActive(true);
-        UIRootMain.Instance.hrxx_shitang.gameObject.SetActive(true);
+        UIRootMain.Instance.velladex_zonghelou.gameObject.SetActive(true);
+        UIRootMain.Instance.velladex_jiaoxuelou.gameObject.SetActive(true);
+        UIRootMain.Instance.velladex_shitang.gameObject.SetActive(true);
         UIRootMain.Instance.cameraControl.transform.DOMove(new Vector3(-148.7f, 74.09f, 13.6184f), 0.5f);
         UIRootMain.Instance.cameraControl.transform.DORotate(new Vector3(29.11f, 90.412f, 0), 0.5f);
         objBG.transform.DOScaleX(0, 0.3f).OnComplete(() =>

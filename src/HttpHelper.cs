@@ -3,7 +3,6 @@ using LitJson;
 using UnityEngine;
 using UnityEngine.Networking;
 using GARRANIA.Models;
-using static GARRANIA.SaveMgr;
 
 public class CMD_HTTP
 {

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using XCharts.Runtime;
 using UnityEngine.UI;
 using Assets.Scripts.Common.Android;
 
@@ -12,6 +11,12 @@ public class PPPUNITY2CPP : SingletonBase<PPPUNITY2CPP> {
     public const string SEPARATE_MAP = "\a";
     public const string SEPARATE_LIST = "\b";
     public CommonUtils commonUtils;
+
+    // 单例唤醒时创建原生桥接对象，回调发往本对象；没有Java端时各方法走默认值
+    protected override void Awake() {
+        base.Awake();
+        commonUtils = new CommonUtils(gameObject);
+    }
 
     [DllImport("__Internal")]
     public static extern string unityToCpp(string str);

@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
-using Script;
 using UnityEngine.UI;
-using LuaInterface;
 
 public class UIDialog
 {

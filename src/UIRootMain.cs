@@ -7,7 +7,6 @@ using System.Linq;
 using System.IO;
 using DG.Tweening;
 using UnityEngine.SceneManagement;
-using Common;
 
 /// <summary>
 /// UIRootMain
@@ -511,16 +510,16 @@ public class UIRootMain : UIRootBase
         //根据开关的状态来改变开关的状态(错误情况下消除状态)
         if (info.wState == 0)
         {
-            ZENDENIA.changeMaterial(info.obj, "matKai");
+            ZENDENIA.changeMaterial(info.obj_____IGNORE, "matKai");
         }
         else
         {
-            ZENDENIA.changeMaterial(info.obj, "matGuan");
+            ZENDENIA.changeMaterial(info.obj_____IGNORE, "matGuan");
         }
         //错误灯状态
         if (info.wErrCode != 0)
         {
-            ZENDENIA.changeMaterial(info.obj, "matErr");
+            ZENDENIA.changeMaterial(info.obj_____IGNORE, "matErr");
         }
 
 

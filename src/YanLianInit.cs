@@ -1,5 +1,4 @@
 using UnityEngine;
-using VedioPlay;
 using UnityEngine.UI;
 
 public class YanLianInit : MonoBehaviour

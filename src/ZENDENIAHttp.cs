@@ -5,8 +5,6 @@ using System.Net;
 using LitJson;
 using UnityEngine;
 using UnityEngine.Networking;
-using static GARRANIA.KnowledgeBase;
-using static GARRANIA.SaveMgr;
 
 public class SerialNumberLoginRequest
 {

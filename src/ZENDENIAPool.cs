@@ -1,9 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Script;
 using System;
-using LuaInterface;
 using UnityEngine.UI;
 using DG.Tweening;
 

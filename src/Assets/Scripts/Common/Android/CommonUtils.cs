@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Assets.Scripts.Common.MsgReceive;
 
 namespace Assets.Scripts.Common.Android
 {
