@@ -13,7 +13,7 @@ export CAMPUS_PRIVATE_KEY="$root/data/server/keys/app_private.xml"
 export CAMPUS_PUBLIC_KEY="$root/data/server/keys/server_public.xml"
 export PATH="$root/stubs/osk:$PATH"
 pids=()
-cleanup() { for p in "${pids[@]}"; do kill "$p" 2>/dev/null || true; done; pkill -f "$root/stubs/osk/osk.exe" 2>/dev/null || true; }
+cleanup() { for p in "${pids[@]}"; do kill "$p" 2>/dev/null || true; done; pkill -x osk 2>/dev/null || true; }
 trap cleanup EXIT
 socat pty,raw,echo=0,link="$run/COM3" pty,raw,echo=0,link="$run/bus" 2>/dev/null & pids+=($!)
 for _ in $(seq 50); do [ -e "$run/bus" ] && break; sleep 0.1; done

@@ -80,7 +80,17 @@ public class NetClient
         {
             WebSocket ws = wsSocket;
             wsSocket = null;
-            ws.CloseAsync();
+            // 库的CloseAsync/ConnectAsync用委托BeginInvoke，.NET上不支持，所以放到线程池里
+            ThreadPool.QueueUserWorkItem((state) =>
+            {
+                try
+                {
+                    ws.Close();
+                }
+                catch (Exception)
+                {
+                }
+            });
         }
         if (socket != null)
         {
@@ -141,7 +151,18 @@ public class NetClient
             }
         };
         wsSocket = ws;
-        ws.ConnectAsync();
+        ThreadPool.QueueUserWorkItem((state) =>
+        {
+            try
+            {
+                ws.Connect();
+            }
+            catch (Exception e)
+            {
+                post(iIndex, () => { ZENDENIA.zendeniaShow(false, "ws connect fail:" + e.Message); });
+                reportConnect("网络连接失败，正在重新连接");
+            }
+        });
     }
 
     private void startTcp(int iIndex)

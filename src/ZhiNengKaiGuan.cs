@@ -866,7 +866,7 @@ public class LocalSaveKaiGuanData
 			});
 			if (now != null)
 			{
-				if (dwResult > now.dwDianLiang)
+				if (dwResult >= now.dwDianLiang)
 				{
 					dwResult -= now.dwDianLiang;
 				}

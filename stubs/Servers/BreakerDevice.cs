@@ -47,7 +47,7 @@ public static class BreakerDevice
                 byte[] frame = buf.GetRange(0, FRAME_LEN).ToArray();
                 buf.RemoveRange(0, FRAME_LEN);
                 byte[] answer = Answer(frame[1], frame[3..FRAME_LEN]);
-                Console.WriteLine("bus " + Convert.ToHexString(frame) + " -> " + (answer == null ? "bad CRC, no answer" : Convert.ToHexString(answer)));
+                Console.Error.WriteLine("bus " + Convert.ToHexString(frame) + " -> " + (answer == null ? "bad CRC, no answer" : Convert.ToHexString(answer)));
                 if (answer != null)
                 {
                     stream.Write(answer, 0, answer.Length);

@@ -2,6 +2,8 @@
 // settings, WebSocket), the licence server (always refuses), the weather API, and with --pty the
 // breaker bus device (BreakerDevice.cs). One port serves every host: the app sends every outside
 // host to http://127.0.0.1:N, keeping path and query.
+// Usage: Servers --port N --data DIR [--pty PATH]. Keys are made in DIR/keys at first start. Prints
+// `ready` on standard output once listening; a line per request goes to standard error.
 using System;
 using System.IO;
 using System.Net;
@@ -88,7 +90,7 @@ public static class Servers
                 status = 404;
                 body = "not found";
             }
-            Console.WriteLine(ctx.Request.HttpMethod + " " + path + ctx.Request.Url.Query.Split("&time=")[0] + " -> " + status);
+            Console.Error.WriteLine(ctx.Request.HttpMethod + " " + path + ctx.Request.Url.Query.Split("&time=")[0] + " -> " + status);
             byte[] bytes = Encoding.UTF8.GetBytes(body);
             ctx.Response.StatusCode = status;
             ctx.Response.ContentType = path.StartsWith("/ac/") || status != 200 ? "text/plain; charset=utf-8" : "application/json; charset=utf-8";
@@ -98,7 +100,7 @@ public static class Servers
         }
         catch (Exception ex)
         {
-            Console.WriteLine(path + " ended: " + ex.Message);
+            Console.Error.WriteLine(path + " ended: " + ex.Message);
             ctx.Response.Abort();
         }
     }
@@ -264,7 +266,7 @@ public static class Servers
             {
                 answer = request.strJsonContent;
             }
-            Console.WriteLine("ws " + main + "_" + sub + " -> " + (answer != null ? "answered" : request.iErrCode + " " + request.strMsg));
+            Console.Error.WriteLine("ws " + main + "_" + sub + " -> " + (answer != null ? "answered" : request.iErrCode + " " + request.strMsg));
             if (answer == null)
                 continue;
             byte[] data = Encoding.UTF8.GetBytes(answer);
