@@ -49,6 +49,14 @@ public class DialogMgr : SingletonBase<DialogMgr>
     }
 
     /// <summary>
+    /// 只有一段文字：用单按钮对话框显示(原生通知的msg)
+    /// </summary>
+    public UIDialogBase PushDialogImmediately(string strMsg)
+    {
+        return PushDialogImmediately(UIDialog.SingleBtnDialog, strMsg);
+    }
+
+    /// <summary>
     /// 对话框关闭时不再记录
     /// </summary>
     public void remove(UIDialogBase dialog)

@@ -47,6 +47,7 @@ public class ZENDENIAPool
             {
                 List<Transform> listTransforms = _dicPrefabPath_TransformsCache[strPrefabPath] as List<Transform>;
                 
+                listTransforms.RemoveAll(delegate(Transform x) { return x == null; });//换场景时缓存节点已销毁
                 if (listTransforms.Count > 0)
                 {
                     objClone = listTransforms[0].gameObject;

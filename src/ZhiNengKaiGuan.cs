@@ -905,7 +905,7 @@ public class LocalSaveKaiGuanData
 			{
 				// Divides by the entry count, not the days spanned: 365 entries rising from 30 to
 				// 12,680 give 12,650 / 365 = 34.
-				var average = (long)(list[list.Count - 1].dwDianLiang - list[0].dwDianLiang) / list.Count;
+				var average = ((long)list[list.Count - 1].dwDianLiang - list[0].dwDianLiang) / list.Count;
 
 				if (average > 0)
 				{
