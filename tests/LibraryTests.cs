@@ -396,6 +396,7 @@ public class LibraryTests
             for (int i = 0; i < 100 && img2.sprite == sprDefault; i++)
                 Player.Execute("wait 0.1");
             Assert.Equal(3, img2.sprite.texture.width);
+            Assert.True(isOk);
             Assert.Equal(2, requests);
         }
         finally
