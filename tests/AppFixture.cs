@@ -28,7 +28,11 @@ public class AppFixture : IDisposable
         string strServer = AppContext.BaseDirectory.Replace(Path.DirectorySeparatorChar + "tests" + Path.DirectorySeparatorChar,
             Path.DirectorySeparatorChar + "stubs" + Path.DirectorySeparatorChar + "Servers" + Path.DirectorySeparatorChar);
         server = start("dotnet", Path.Combine(strServer, "Servers.dll") + " --port " + port + " --data " + strDir + " --pty " + strRun + "/bus");
-        server.StandardOutput.ReadLine();
+        if (server.StandardOutput.ReadLine() != "ready")
+        {
+            Dispose();
+            throw new InvalidOperationException("the server stand-in did not start: " + strServer);
+        }
         Environment.SetEnvironmentVariable("CAMPUS_DATA_DIR", Path.Combine(strDir, "persistent"));
         Environment.SetEnvironmentVariable("CAMPUS_OUTSIDE_HOST", "http://127.0.0.1:" + port);
         Environment.SetEnvironmentVariable("CAMPUS_PRIVATE_KEY", Path.Combine(strDir, "keys", "app_private.xml"));
