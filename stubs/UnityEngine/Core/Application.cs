@@ -102,44 +102,14 @@ namespace UnityEngine
             Player.WriteLine(message == null ? "Null" : message.ToString());
         }
 
-        public static void Log(object message, Object context)
-        {
-            Log(message);
-        }
-
-        public static void LogFormat(string format, params object[] args)
-        {
-            Log(string.Format(format, args));
-        }
-
         public static void LogWarning(object message)
         {
             Player.WriteLine("Warning: " + message);
         }
 
-        public static void LogWarning(object message, Object context)
-        {
-            LogWarning(message);
-        }
-
-        public static void LogWarningFormat(string format, params object[] args)
-        {
-            LogWarning(string.Format(format, args));
-        }
-
         public static void LogError(object message)
         {
             Player.WriteLine("Error: " + message);
-        }
-
-        public static void LogError(object message, Object context)
-        {
-            LogError(message);
-        }
-
-        public static void LogErrorFormat(string format, params object[] args)
-        {
-            LogError(string.Format(format, args));
         }
 
         public static void LogException(Exception exception)
