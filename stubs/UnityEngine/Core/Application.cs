@@ -48,10 +48,7 @@ namespace UnityEngine
 
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static bool isEditor { get { return false; } }
-        public static bool isPlaying { get { return true; } }
-        public static string version { get { return "1.0"; } }
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; } = true;
 
         // Ends the player loop after the current frame; OnApplicationQuit follows.
         public static void Quit()
@@ -69,15 +66,6 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
-        public static bool fullScreen { get; set; } = true;
-        public static float dpi { get { return 96f; } }
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            Screen.width = width;
-            Screen.height = height;
-            fullScreen = fullscreen;
-        }
     }
 
     public static class Time
@@ -85,12 +73,9 @@ namespace UnityEngine
         static readonly Stopwatch s_Clock = Stopwatch.StartNew();
 
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
-        public static float unscaledTime { get; internal set; }
         public static int frameCount { get; internal set; }
         public static float timeScale { get; set; } = 1f;
-        public static float realtimeSinceStartup { get { return (float)s_Clock.Elapsed.TotalSeconds; } }
         internal static double RealNow { get { return s_Clock.Elapsed.TotalSeconds; } }
     }
 

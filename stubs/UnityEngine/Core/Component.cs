@@ -51,8 +51,6 @@ namespace UnityEngine
             m_Destroyed = false;
         }
 
-        public bool CompareTag(string tag) { return m_GameObject.CompareTag(tag); }
-
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
@@ -110,25 +108,6 @@ namespace UnityEngine
             return co;
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-            {
-                routine.Stop();
-            }
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine co in m_Coroutines.ToArray())
-            {
-                if (co.m_Root == routine)
-                {
-                    co.Stop();
-                }
-            }
-        }
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine co in m_Coroutines.ToArray())
@@ -140,26 +119,6 @@ namespace UnityEngine
         public void Invoke(string methodName, float time)
         {
             World.AddInvoke(this, methodName, time);
-        }
-
-        public void CancelInvoke()
-        {
-            World.CancelInvoke(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            World.CancelInvoke(this, methodName);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return World.IsInvoking(this, methodName);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 }

@@ -24,30 +24,17 @@ namespace UnityEngine
     {
     }
 
-    // A scene load or a web request in flight. Whoever runs the operation sets isDone (and progress) and
-    // calls InvokeCompleted() when it ends.
+    // A scene load or a web request in flight. Whoever runs the operation sets isDone (and progress).
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-
-        public event Action<AsyncOperation> completed;
-
-        internal void InvokeCompleted()
-        {
-            if (completed != null)
-            {
-                completed(this);
-            }
-        }
     }
 
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour m_Owner;
-        internal IEnumerator m_Root;
         internal bool m_Done;
         readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         object m_Wait;
@@ -57,7 +44,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             m_Owner = owner;
-            m_Root = routine;
             m_Stack.Push(routine);
         }
 

@@ -77,11 +77,6 @@ namespace UnityEngine
             World.SyncTree(this);
         }
 
-        public bool CompareTag(string tag)
-        {
-            return m_Tag == tag;
-        }
-
         // ---- components ----
         public T AddComponent<T>() where T : Component
         {
@@ -214,11 +209,6 @@ namespace UnityEngine
                 t = t.m_Parent;
             }
             return !rooted || t == null;
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
         }
 
         public static GameObject FindGameObjectWithTag(string tag)

@@ -1,7 +1,5 @@
-// Stand-in for Unity's UnityEngine.Input, Touch and TouchPhase (not the real engine): mouse, wheel and
-// keys fed by the player's typed commands (`mouse`, `press`, `release`, `scroll`, `key`); no touches.
-using System.Collections.Generic;
-
+// Stand-in for Unity's UnityEngine.Input, Touch and TouchPhase (not the real engine): mouse and wheel
+// fed by the player's typed commands (`mouse`, `press`, `release`, `scroll`); no touches.
 namespace UnityEngine
 {
     public enum TouchPhase
@@ -15,25 +13,17 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
     }
 
     public static class Input
     {
         // State seen during the current frame, and what the commands queued for the next one.
-        static readonly bool[] s_Held = new bool[3];
         static readonly bool[] s_Down = new bool[3];
         static readonly bool[] s_Up = new bool[3];
         static readonly bool[] s_NextDown = new bool[3];
         static readonly bool[] s_NextUp = new bool[3];
-        static readonly HashSet<string> s_Keys = new HashSet<string>();
-        static readonly HashSet<string> s_KeysDown = new HashSet<string>();
-        static readonly HashSet<string> s_KeysUp = new HashSet<string>();
-        static readonly HashSet<string> s_NextKeysDown = new HashSet<string>();
-        static readonly HashSet<string> s_NextKeysUp = new HashSet<string>();
         static float s_Scroll;
         static float s_NextScroll;
         static Vector3 s_LastFramePosition;
@@ -42,20 +32,14 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; internal set; } = new Vector3(960f, 540f, 0f);
         public static Vector2 mouseScrollDelta { get { return new Vector2(0f, s_Scroll); } }
         public static int touchCount { get { return 0; } }
-        public static bool anyKey { get { return s_Keys.Count > 0 || s_Held[0] || s_Held[1] || s_Held[2]; } }
 
         public static Touch GetTouch(int index)
         {
             throw new System.ArgumentException("Index out of bounds.");
         }
 
-        public static bool GetMouseButton(int button) { return s_Held[button]; }
         public static bool GetMouseButtonDown(int button) { return s_Down[button]; }
         public static bool GetMouseButtonUp(int button) { return s_Up[button]; }
-
-        public static bool GetKey(string name) { return s_Keys.Contains(name.ToLowerInvariant()); }
-        public static bool GetKeyDown(string name) { return s_KeysDown.Contains(name.ToLowerInvariant()); }
-        public static bool GetKeyUp(string name) { return s_KeysUp.Contains(name.ToLowerInvariant()); }
 
         // "Mouse X"/"Mouse Y": pointer movement this frame (a tenth per pixel); "Mouse ScrollWheel": a tenth
         // per wheel step.
@@ -73,34 +57,17 @@ namespace UnityEngine
         // ---- fed by the player ----
         internal static void Press(int button)
         {
-            s_Held[button] = true;
             s_NextDown[button] = true;
         }
 
         internal static void Release(int button)
         {
-            s_Held[button] = false;
             s_NextUp[button] = true;
         }
 
         internal static void Scroll(float d)
         {
             s_NextScroll += d;
-        }
-
-        internal static void Key(string name, bool down)
-        {
-            name = name.ToLowerInvariant();
-            if (down)
-            {
-                s_Keys.Add(name);
-                s_NextKeysDown.Add(name);
-            }
-            else
-            {
-                s_Keys.Remove(name);
-                s_NextKeysUp.Add(name);
-            }
         }
 
         // At frame start: the queued one-frame events become visible for this frame.
@@ -113,32 +80,18 @@ namespace UnityEngine
                 s_NextDown[i] = false;
                 s_NextUp[i] = false;
             }
-            Swap(s_KeysDown, s_NextKeysDown);
-            Swap(s_KeysUp, s_NextKeysUp);
             s_Scroll = s_NextScroll;
             s_NextScroll = 0f;
             s_MouseDelta = mousePosition - s_LastFramePosition;
             s_LastFramePosition = mousePosition;
         }
 
-        static void Swap(HashSet<string> now, HashSet<string> next)
-        {
-            now.Clear();
-            now.UnionWith(next);
-            next.Clear();
-        }
-
         internal static void Reset()
         {
             for (int i = 0; i < 3; i++)
             {
-                s_Held[i] = s_Down[i] = s_Up[i] = s_NextDown[i] = s_NextUp[i] = false;
+                s_Down[i] = s_Up[i] = s_NextDown[i] = s_NextUp[i] = false;
             }
-            s_Keys.Clear();
-            s_KeysDown.Clear();
-            s_KeysUp.Clear();
-            s_NextKeysDown.Clear();
-            s_NextKeysUp.Clear();
             s_Scroll = s_NextScroll = 0f;
             mousePosition = new Vector3(960f, 540f, 0f);
             s_LastFramePosition = mousePosition;

@@ -1,6 +1,6 @@
 // Stand-in only (no such class in Unity): the player loop. It builds the registered scenes, runs frames on
-// the real clock (~30 a second) and acts as the user's mouse and keyboard through typed commands, one a
-// line: click, toggle, type, enter/exit/down/up, mouse, press, release, scroll, key, wait, show, quit.
+// the real clock (~30 a second) and acts as the user's mouse and keyboard (clicks and typing) through typed commands, one a
+// line: click, toggle, type, enter/exit/down/up, mouse, press, release, scroll, wait, show, quit.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -175,9 +175,7 @@ namespace UnityEngine
             }
             float delta = s_LastFrame < 0 ? (float)FrameSeconds : (float)Math.Min(now - s_LastFrame, 1.0 / 3.0);
             s_LastFrame = now;
-            Time.unscaledDeltaTime = delta;
             Time.deltaTime = delta * Time.timeScale;
-            Time.unscaledTime += delta;
             Time.time += Time.deltaTime;
             Time.frameCount++;
 
@@ -258,14 +256,6 @@ namespace UnityEngine
                     case "scroll":
                         Input.Scroll(ParseFloat(rest));
                         break;
-                    case "key":
-                        string[] kv = rest.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                        if (kv.Length != 2 || (kv[1] != "down" && kv[1] != "up"))
-                        {
-                            throw new FormatException("use: key NAME down|up");
-                        }
-                        Input.Key(kv[0], kv[1] == "down");
-                        break;
                     case "wait":
                         RunFor(ParseFloat(rest));
                         break;
@@ -342,12 +332,10 @@ namespace UnityEngine
             return c is Button || c is Toggle;
         }
 
-        static PointerEventData EventData(GameObject enter, GameObject press)
+        static PointerEventData EventData()
         {
             PointerEventData data = new PointerEventData(EventSystem.current);
             data.position = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
-            data.pointerEnter = enter;
-            data.pointerPress = press;
             return data;
         }
 
@@ -360,7 +348,7 @@ namespace UnityEngine
             {
                 throw new CommandException("nothing to click at " + path);
             }
-            PointerEventData data = EventData(target, h);
+            PointerEventData data = EventData();
             foreach (IPointerDownHandler c in h.GetComponents<IPointerDownHandler>())
             {
                 if (!IsSelectable((Component)c))
@@ -455,7 +443,7 @@ namespace UnityEngine
             {
                 throw new CommandException("no " + handlerType.Name + " at " + path);
             }
-            PointerEventData data = EventData(target, h);
+            PointerEventData data = EventData();
             foreach (Component c in h.m_Components.ToArray())
             {
                 if (c.m_Destroyed || !handlerType.IsInstanceOfType(c))

@@ -152,9 +152,5 @@ namespace UnityEngine
                     return null;
             }
         }
-
-        public static void UnloadUnusedAssets()
-        {
-        }
     }
 }

@@ -5,12 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode
-    {
-        Single = 0,
-        Additive = 1,
-    }
-
     public struct Scene
     {
         internal SceneData m_Data;
@@ -21,14 +15,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public string name { get { return m_Data != null ? m_Data.name : null; } }
-        public int buildIndex { get { return m_Data != null ? m_Data.buildIndex : -1; } }
-        public bool isLoaded { get { return m_Data != null && m_Data.live; } }
-        public int rootCount { get { return m_Data != null ? m_Data.roots.Count : 0; } }
-
-        public bool IsValid()
-        {
-            return m_Data != null;
-        }
 
         public GameObject[] GetRootGameObjects()
         {
@@ -46,32 +32,14 @@ namespace UnityEngine.SceneManagement
         sealed class Registered
         {
             internal Action build;
-            internal int index;
         }
 
         static readonly Dictionary<string, Registered> s_Registered = new Dictionary<string, Registered>();
         static readonly List<KeyValuePair<string, AsyncOperation>> s_Pending = new List<KeyValuePair<string, AsyncOperation>>();
 
-        public static int sceneCount { get { return 1; } }
-
         public static Scene GetActiveScene()
         {
             return new Scene(World.s_Active);
-        }
-
-        public static void LoadScene(string sceneName)
-        {
-            AsyncOperation op = LoadSceneAsync(sceneName);
-            if (op != null)
-            {
-                // Loads in the next frame, as Unity.
-                op.progress = 0.9f;
-            }
-        }
-
-        public static void LoadScene(int sceneBuildIndex)
-        {
-            LoadScene(NameOf(sceneBuildIndex));
         }
 
         public static AsyncOperation LoadSceneAsync(string sceneName)
@@ -86,30 +54,13 @@ namespace UnityEngine.SceneManagement
             return op;
         }
 
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
-        {
-            return LoadSceneAsync(NameOf(sceneBuildIndex));
-        }
-
-        static string NameOf(int index)
-        {
-            foreach (KeyValuePair<string, Registered> e in s_Registered)
-            {
-                if (e.Value.index == index)
-                {
-                    return e.Key;
-                }
-            }
-            return "#" + index;
-        }
-
         // ---- player side ----
         internal static void Register(string name, Action build)
         {
             Registered r;
             if (!s_Registered.TryGetValue(name, out r))
             {
-                r = new Registered { index = s_Registered.Count };
+                r = new Registered();
                 s_Registered[name] = r;
             }
             r.build = build;
@@ -144,7 +95,6 @@ namespace UnityEngine.SceneManagement
                 LoadNow(e.Key);
                 op.progress = 1f;
                 op.isDone = true;
-                op.InvokeCompleted();
             }
         }
 
@@ -156,7 +106,7 @@ namespace UnityEngine.SceneManagement
             {
                 World.DestroyNow(root);
             }
-            SceneData scene = new SceneData(name, r.index);
+            SceneData scene = new SceneData(name);
             World.s_Loading = scene;
             try
             {

@@ -1,6 +1,5 @@
 // Stand-in for Unity's UnityEngine.Transform and RectTransform (not the real engine): the object tree and
 // the pose math the scripts use (translation, rotation and scale composed per level).
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -11,7 +10,7 @@ namespace UnityEngine
         Self = 1,
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform m_Parent;
         internal List<Transform> m_Children = new List<Transform>();
@@ -60,26 +59,6 @@ namespace UnityEngine
             World.SetParent(this, p, worldPositionStays);
         }
 
-        public void DetachChildren()
-        {
-            foreach (Transform c in m_Children.ToArray())
-            {
-                c.SetParent(null, true);
-            }
-        }
-
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t.m_Parent)
-            {
-                if (t == p)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
         // A child by name or path of names; inactive children are found too.
         public Transform Find(string n)
         {
@@ -124,16 +103,6 @@ namespace UnityEngine
         public void SetAsLastSibling()
         {
             SetSiblingIndex(int.MaxValue);
-        }
-
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return m_Children.ToArray().GetEnumerator();
         }
 
         // ---- local pose ----
@@ -188,7 +157,6 @@ namespace UnityEngine
         public Vector3 forward
         {
             get { return rotation * Vector3.forward; }
-            set { rotation = Quaternion.LookRotation(value); }
         }
 
         public Vector3 right { get { return rotation * Vector3.right; } }
@@ -216,25 +184,10 @@ namespace UnityEngine
             return rotation * d;
         }
 
-        public Vector3 InverseTransformDirection(Vector3 d)
-        {
-            return Quaternion.Inverse(rotation) * d;
-        }
-
         // ---- motion ----
-        public void Translate(Vector3 translation)
-        {
-            Translate(translation, Space.Self);
-        }
-
         public void Translate(Vector3 translation, Space relativeTo)
         {
             position = position + (relativeTo == Space.Self ? TransformDirection(translation) : translation);
-        }
-
-        public void Translate(float x, float y, float z)
-        {
-            Translate(new Vector3(x, y, z), Space.Self);
         }
 
         public void Translate(float x, float y, float z, Space relativeTo)
@@ -258,11 +211,6 @@ namespace UnityEngine
             {
                 rotation = q * rotation;
             }
-        }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle)
-        {
-            Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
         }
 
         public void Rotate(Vector3 axis, float angle)
@@ -290,35 +238,10 @@ namespace UnityEngine
             rotation = q * rotation;
         }
 
-        public void LookAt(Transform target)
-        {
-            LookAt(target.position, Vector3.up);
-        }
-
-        public void LookAt(Vector3 worldPosition)
-        {
-            LookAt(worldPosition, Vector3.up);
-        }
-
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-        {
-            Vector3 d = worldPosition - position;
-            if (d.sqrMagnitude > 0f)
-            {
-                rotation = Quaternion.LookRotation(d, worldUp);
-            }
-        }
-
     }
 
     public sealed class RectTransform : Transform
     {
-        public enum Axis
-        {
-            Horizontal = 0,
-            Vertical = 1,
-        }
-
         public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
@@ -326,18 +249,6 @@ namespace UnityEngine
 
         internal RectTransform()
         {
-        }
-
-        public Vector2 anchoredPosition
-        {
-            get { return new Vector2(m_LocalPosition.x, m_LocalPosition.y); }
-            set { m_LocalPosition = new Vector3(value.x, value.y, m_LocalPosition.z); }
-        }
-
-        public Vector3 anchoredPosition3D
-        {
-            get { return m_LocalPosition; }
-            set { m_LocalPosition = value; }
         }
 
         // The parent's size (the screen for a top object), from which stretched anchors take their share.
@@ -363,52 +274,6 @@ namespace UnityEngine
                 float h = sizeDelta.y + ps.y * (anchorMax.y - anchorMin.y);
                 return new Rect(-pivot.x * w, -pivot.y * h, w, h);
             }
-        }
-
-        public Vector2 offsetMin
-        {
-            get { return anchoredPosition - Mul(sizeDelta, pivot); }
-            set
-            {
-                Vector2 max = offsetMax;
-                SetOffsets(value, max);
-            }
-        }
-
-        public Vector2 offsetMax
-        {
-            get { return anchoredPosition + Mul(sizeDelta, Vector2.one - pivot); }
-            set
-            {
-                Vector2 min = offsetMin;
-                SetOffsets(min, value);
-            }
-        }
-
-        static Vector2 Mul(Vector2 a, Vector2 b)
-        {
-            return new Vector2(a.x * b.x, a.y * b.y);
-        }
-
-        void SetOffsets(Vector2 min, Vector2 max)
-        {
-            sizeDelta = max - min;
-            anchoredPosition = min + Mul(sizeDelta, pivot);
-        }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            Vector2 ps = ParentSize;
-            Vector2 sd = sizeDelta;
-            if (axis == Axis.Horizontal)
-            {
-                sd.x = size - ps.x * (anchorMax.x - anchorMin.x);
-            }
-            else
-            {
-                sd.y = size - ps.y * (anchorMax.y - anchorMin.y);
-            }
-            sizeDelta = sd;
         }
     }
 }

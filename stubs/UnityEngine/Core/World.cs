@@ -12,14 +12,12 @@ namespace UnityEngine
     internal sealed class SceneData
     {
         internal string name;
-        internal int buildIndex;
         internal bool live;
         internal readonly List<GameObject> roots = new List<GameObject>();
 
-        internal SceneData(string name, int buildIndex)
+        internal SceneData(string name)
         {
             this.name = name;
-            this.buildIndex = buildIndex;
         }
     }
 
@@ -32,8 +30,8 @@ namespace UnityEngine
 
     internal static class World
     {
-        internal static SceneData s_Active = new SceneData("", -1) { live = true };
-        internal static SceneData s_DontDestroy = new SceneData("DontDestroyOnLoad", -1) { live = true };
+        internal static SceneData s_Active = new SceneData("") { live = true };
+        internal static SceneData s_DontDestroy = new SceneData("DontDestroyOnLoad") { live = true };
         internal static SceneData s_Loading;
 
         sealed class InvokeEntry
@@ -477,11 +475,6 @@ namespace UnityEngine
         internal static void CancelInvoke(MonoBehaviour target, string method)
         {
             s_Invokes.RemoveAll(e => e.target == (object)target && (method == null || e.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour target, string method)
-        {
-            return s_Invokes.Exists(e => e.target == (object)target && e.method == method);
         }
 
         internal static void InvokePhase()

@@ -19,11 +19,6 @@ namespace UnityEngine
             return Add(Path.GetFileName(path));
         }
 
-        public static AssetBundle LoadFromMemory(byte[] binary)
-        {
-            return binary == null || binary.Length == 0 ? null : Add("");
-        }
-
         static AssetBundle Add(string name)
         {
             AssetBundle b = new AssetBundle();
@@ -38,14 +33,6 @@ namespace UnityEngine
         public T LoadAsset<T>(string name) where T : Object
         {
             return null;
-        }
-
-        public void Unload(bool unloadAllLoadedObjects)
-        {
-            lock (loaded)
-            {
-                loaded.Remove(this);
-            }
         }
 
         public static void UnloadAllAssetBundles(bool unloadAllObjects)

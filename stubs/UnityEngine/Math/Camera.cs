@@ -8,8 +8,6 @@ namespace UnityEngine
     {
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
-        public float depth { get; set; }
         public RenderTexture targetTexture { get; set; }
 
         // The first enabled camera on an active object tagged "MainCamera".

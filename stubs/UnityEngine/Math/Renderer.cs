@@ -8,8 +8,6 @@ namespace UnityEngine
         // Slots whose material this renderer already copied for itself (Unity's "(Instance)").
         bool[] m_Owned = new bool[1];
 
-        public bool enabled { get; set; } = true;
-
         public Material sharedMaterial
         {
             get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
@@ -31,19 +29,6 @@ namespace UnityEngine
         {
             get { return m_Materials.Length > 0 ? Own(0) : null; }
             set { sharedMaterial = value; }
-        }
-
-        public Material[] materials
-        {
-            get
-            {
-                for (int i = 0; i < m_Materials.Length; i++)
-                {
-                    Own(i);
-                }
-                return (Material[])m_Materials.Clone();
-            }
-            set { sharedMaterials = value; }
         }
 
         Material Own(int i)

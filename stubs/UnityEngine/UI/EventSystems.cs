@@ -60,11 +60,7 @@ namespace UnityEngine.EventSystems
         }
 
         public Vector2 position;
-        public Vector2 delta;
         public InputButton button;
-        public int clickCount;
-        public GameObject pointerEnter;
-        public GameObject pointerPress;
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
         {
@@ -160,11 +156,6 @@ namespace UnityEngine.EventSystems
         public GameObject currentSelectedGameObject
         {
             get { return m_Selected; }
-        }
-
-        public void SetSelectedGameObject(GameObject selected)
-        {
-            m_Selected = selected;
         }
     }
 

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.Events (not the real engine): UnityAction and UnityEvent with the
-// members the scripts call (AddListener, RemoveListener, RemoveAllListeners, Invoke).
+// members the scripts call (AddListener, RemoveAllListeners, Invoke).
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
@@ -18,11 +18,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call)
         {
             m_Calls.Add(call);
-        }
-
-        public void RemoveListener(UnityAction call)
-        {
-            m_Calls.Remove(call);
         }
 
         public void RemoveAllListeners()
@@ -47,11 +42,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             m_Calls.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            m_Calls.Remove(call);
         }
 
         public void RemoveAllListeners()

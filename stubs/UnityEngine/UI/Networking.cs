@@ -110,7 +110,6 @@ namespace UnityEngine.Networking
         public bool isNetworkError { get; private set; }
         public bool isHttpError { get; private set; }
         public string error { get; private set; }
-        public long responseCode { get; private set; }
 
         // Written by the background task as the body arrives.
         volatile float m_Progress;
@@ -210,7 +209,6 @@ namespace UnityEngine.Networking
 
         void Finish(UnityWebRequestAsyncOperation op, long code, byte[] body, string err)
         {
-            responseCode = code;
             error = err;
             isNetworkError = err != null && code == 0;
             isHttpError = code >= 400;
@@ -229,7 +227,6 @@ namespace UnityEngine.Networking
             isDone = true;
             op.progress = 1f;
             op.isDone = true;
-            op.InvokeCompleted();
         }
 
         // Hosts of this machine are kept; any other host goes to the outside-host setting, or null when
