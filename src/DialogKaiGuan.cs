@@ -62,6 +62,7 @@ public class DialogKaiGuan : UIDialogBase
     public override void OnSceneActivated(params object[] sceneData)
     {
         base.OnSceneActivated(sceneData);
+        objBG.transform.localScale = Vector3.one;
 
         if (sceneData == null)
         {

@@ -173,7 +173,6 @@ public class ZhiNengKaiGuan : SingletonBase<ZhiNengKaiGuan>
 		ZENDENIA.memset(recvBuf, 0, recvBuf.Length);
 		recvLen = 0;
 		isRecving = false;
-		bSendDTUAddress = 0;
 		fRecvTime = 0;
 		sp.Open();
 		sp.DiscardInBuffer();

@@ -51,6 +51,8 @@ public class BreakerTests
     {
         string strOut = OpenZongHeLou();
         Assert.Contains("txtName | Text \"综合楼\"", strOut);
+        // Breakers that read as on are not written when the dialog opens.
+        Assert.DoesNotMatch("485 send:[0-9A-F]{8}06", strOut);
         Assert.Equal(7, GameObject.Find(LAY).transform.childCount);
         uint dwSum = 0;
         for (byte i = 1; i <= 6; i++)
@@ -80,6 +82,13 @@ public class BreakerTests
         {
             Assert.Contains("zonghelou" + i + " | Renderer matGuan", strOut);
         }
+
+        // Closing scales the background to 0; the dialog reopened from the pool shows it whole.
+        Player.Execute("click UIRoot/DialogKaiGuan(Clone)/objBG/btnClose");
+        Player.Execute("wait 1");
+        Player.Execute("click Model/3DUI/objZonghe");
+        Player.Execute("wait 1");
+        Assert.Equal(1f, GameObject.Find("UIRoot/DialogKaiGuan(Clone)/objBG").transform.localScale.x);
 
         strOut = Player.Execute("click " + ROW + "/btnHistory") + Player.Execute("show");
         Assert.Contains("DialogHistoryDay(Clone)", strOut);
