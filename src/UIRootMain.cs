@@ -579,7 +579,7 @@ public class UIRootMain : UIRootBase
         {
             // Recycles only children that carry a VideoPlayerPC, clearing open feeds before the
             // preset group is opened.
-            for (int i = 0; i < MonitorGridVideo.Instance.transform.childCount; i++)//服务
+            for (int i = MonitorGridVideo.Instance.transform.childCount - 1; i >= 0; i--)//服务
             {
                 Transform trans = MonitorGridVideo.Instance.transform.GetChild(i);//子物体
                 if(trans.GetComponent<VideoPlayerPC>())

@@ -99,6 +99,10 @@ public class VideoPlayerPC : PPPUIBase
         {
             // Closing restores the cell size, in case this player was maximised, and updates the
             // add button.
+            if (isCurrentMax)
+            {
+                OnClick(btnMax);
+            }
             ZENDENIAPool.Recycle(gameObject, true);
             //复原
             MonitorGridVideo.Instance.getGrid().cellSize = startImageSize;

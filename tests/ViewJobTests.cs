@@ -72,8 +72,16 @@ public class ViewJobTests
         s = run("click " + P + "btnClose", "show");
         Assert.DoesNotContain("MonitorGridVideo", s);
         Assert.Contains("\nModel", s);
-        // One-key presets reopen the known saved cameras.
+        // Three open, the first maximised and closed: the other two and the add button show again.
+        s = run("click " + M + "1/1001", "click " + G + "btnAddVideo", "click " + M + "2/1003", "click " + G + "btnAddVideo",
+            "click " + M + "3/1005", "click " + P + "btnMax", "click " + P + "btnClose", "show");
+        Assert.Equal(2, s.Split("ch1/sub playing=true").Length - 1);
+        Assert.Contains("btnAddVideo", s);
+        Assert.Equal(new Vector2(320, 180), MonitorGridVideo.Instance.getGrid().cellSize);
+        // One-key presets close every open player, then reopen the known saved cameras.
         s = run("click UIRoot/btnYuShe", "show");
+        Assert.DoesNotContain("该监控画面已打开", s);
+        Assert.DoesNotContain("127.0.0.103", s);
         Assert.Contains("path=rtsp://u@127.0.0.102:554/ch1/sub playing=true", s);
         Assert.Contains("path=rtsp://u@127.0.0.105:554/ch1/sub playing=true", s);
         Assert.Equal(3, MonitorGridVideo.Instance.transform.childCount);
