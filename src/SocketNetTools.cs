@@ -184,6 +184,7 @@ public class SocketNetTools : SingletonBase<SocketNetTools>
                 ZENDENIA.TCP_Package dataEvent = pools.Dequeue();
                 if (dataEvent != null)
                 {
+                    timeLastHeartbeat = ZENDENIA.getTimeSecondSince1970();
                     string szEvent = ZENDENIA.strMainSub(dataEvent.head.CommandInfo.wMainCmdID, dataEvent.head.CommandInfo.wSubCmdID);
                     bool isExitCallBack = false;
                     // Once listeners take priority; a package handled by one is not also passed to

@@ -42,6 +42,8 @@ public class NetTests
             waitFor(() => account != null);
             Assert.Equal(2, account.ID);
             Assert.True(net.Connected);
+            // The login answer stamps the heartbeat with the wall clock's seconds since 1970.
+            Assert.InRange(ZENDENIA.getTimeSecondSince1970() - net.timeLastHeartbeat, 0, 5);
 
             net.StopClient();
             string strEcho = null;
@@ -53,12 +55,13 @@ public class NetTests
             int iLogin = strOut.IndexOf("send :main:1,sub:2"), iSend = strOut.IndexOf("send :main:3,sub:4");
             Assert.True(iLogin >= 0 && iSend > iLogin, strOut);
 
+            // The echo stamped it again; aged past 120 s of silence, the time-out closes once.
             int closed = 0;
             net.client.onClose = () => closed++;
-            net.timeLastHeartbeat = ZENDENIA.getTimeSecondSince1970() - 60;
             Player.Execute("wait 0.2");
             Assert.Equal(0, closed);
-            net.timeLastHeartbeat = ZENDENIA.getTimeSecondSince1970() - 130;
+            Assert.InRange(ZENDENIA.getTimeSecondSince1970() - net.timeLastHeartbeat, 0, 5);
+            net.timeLastHeartbeat -= 130;
             Player.Execute("wait 0.2");
             Assert.Equal(1, closed);
             Assert.Null(net.client.onClose);
