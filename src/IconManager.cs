@@ -49,7 +49,7 @@ public class IconManager : SingletonBase<IconManager>
             ImageExtends imageEx = image.GetComponent<ImageExtends>();
             if (null == imageEx)
                 imageEx = image.gameObject.AddComponent<ImageExtends>();
-            imageEx.callbackComplete = () => actionComplete(true);
+            imageEx.callbackComplete = () => actionComplete(imageEx.isSpriteSet);
             imageEx.SetSprite(image, playerHeadImg, 0);
             return;
         }

@@ -11,6 +11,8 @@ using UnityEngine.Networking;
 public class ImageExtends : MonoBehaviour
 {
     public Action callbackComplete;
+    // 最近一次是否设置好了图片(下载失败为false)
+    public bool isSpriteSet;
 
     public void SetSprite(Image image, string url, uint userID)
     {
@@ -32,7 +34,7 @@ public class ImageExtends : MonoBehaviour
         {
             // 下载失败保留原来的图片(默认头像)
             ZENDENIA.zendeniaShow(false, "download fail " + url + " " + request.error);
-            onComplete();
+            onComplete(false);
             yield break;
         }
         byte[] data = request.downloadHandler.data;
@@ -48,11 +50,12 @@ public class ImageExtends : MonoBehaviour
         Sprite spr = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
         spr.name = Path.GetFileNameWithoutExtension(strPath);
         image.sprite = spr;
-        onComplete();
+        onComplete(true);
     }
 
-    private void onComplete()
+    private void onComplete(bool isOk)
     {
+        isSpriteSet = isOk;
         if (callbackComplete != null)
         {
             callbackComplete();

@@ -398,6 +398,14 @@ public class LibraryTests
             Assert.Equal(3, img2.sprite.texture.width);
             Assert.True(isOk);
             Assert.Equal(2, requests);
+            // A failed download (404 from the server stand-in) keeps the face and calls back false.
+            Sprite sprSet = img2.sprite;
+            isOk = null;
+            IconManager.Instance.setImageWithURL(img2, Environment.GetEnvironmentVariable("CAMPUS_OUTSIDE_HOST") + "/missing.png", b => isOk = b);
+            for (int i = 0; i < 100 && isOk == null; i++)
+                Player.Execute("wait 0.1");
+            Assert.False(isOk);
+            Assert.Same(sprSet, img2.sprite);
         }
         finally
         {
