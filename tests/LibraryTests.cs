@@ -77,12 +77,13 @@ public class LibraryTests
             pp.CopyStr("复制的文字");
             Assert.Equal("复制的文字", GUIUtility.systemCopyBuffer);
 
-            new GameObject("UICamera").AddComponent<Camera>().tag = "UICamera";
+            // The main scene's UI camera captures its screen-sized UIRoot.
+            Player.RunScene("SceneMain", "wait 1");
             string strShot = Path.Combine(Application.persistentDataPath, "shot.png");
             pp.CaptureScreen(strShot);
             byte[] png = File.ReadAllBytes(strShot);
             Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png.Take(4));
-            Assert.Equal(new byte[] { 0, 0, 0, 100, 0, 0, 0, 100 }, png.Skip(16).Take(8));
+            Assert.Equal(new byte[] { 0, 0, 0x07, 0x80, 0, 0, 0x04, 0x38 }, png.Skip(16).Take(8));
             string strShare = Application.persistentDataPath + "/Shot4Share.png";
             File.Delete(strShare);
             string strShared = null;
