@@ -181,7 +181,7 @@ public class ZENDENIAPool
             return null;
         }
         GameObject objClone = null;
-            if (_dicPrefabPath_TransformsCache.ContainsKey(strImagePath))
+            if (_dicPrefabPath_TransformsCache.ContainsKey(strImagePath) && (_dicPrefabPath_PrefabObj[strImagePath] as GameObject) != null)//换场景时模板已销毁则重新创建
             {
                 List<Transform> listTransforms = _dicPrefabPath_TransformsCache[strImagePath] as List<Transform>;
 
@@ -487,7 +487,7 @@ public class ZENDENIAPool
     private static GameObject getPrefabObjWithImage2D(string strImagePath)
     {
         GameObject objPrefab = null;
-            if (_dicPrefabPath_PrefabObj.ContainsKey(strImagePath) == false)
+            if ((_dicPrefabPath_PrefabObj[strImagePath] as GameObject) == null)
             {
                 Sprite spr = ZENDENIA.getSprite(strImagePath);
                 if (spr == null)
@@ -527,7 +527,7 @@ public class ZENDENIAPool
             return null;
         }
         GameObject objClone = null;
-            if (_dicPrefabPath_TransformsCache.ContainsKey(strName))
+            if (_dicPrefabPath_TransformsCache.ContainsKey(strName) && (_dicPrefabPath_PrefabObj[strName] as GameObject) != null)//换场景时模板已销毁则重新创建
             {
                 List<Transform> listTransforms = _dicPrefabPath_TransformsCache[strName] as List<Transform>;
 

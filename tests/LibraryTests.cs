@@ -167,6 +167,16 @@ public class LibraryTests
         Assert.Same(group.mySprites[0], group._image.sprite);
         Assert.Same(group, ZENDENIAPool.createImageGroup("LibraryTests/group", "Monitor", objRoot.transform, 2f, 1));
         Assert.Equal(ImageGroup.STATE.PLAYING, group.state);
+
+        // A scene change destroys the image template, the group and their pool copies; both paths make new ones.
+        ZENDENIAPool.CreateWithImage2D("Monitor/imgvideomax", objRoot.transform);
+        ZENDENIAPool.Recycle(group.gameObject);
+        Player.RunScene("SceneSerialNumber");
+        objRoot = GameObject.Find("UIRoot");
+        Assert.Same(objRoot.transform, ZENDENIAPool.CreateWithImage2D("Monitor/imgvideomax", objRoot.transform).transform.parent);
+        group = ZENDENIAPool.createImageGroup("LibraryTests/group", "Monitor", objRoot.transform, 2f, 1);
+        Assert.Same(objRoot.transform, group.transform.parent);
+        Assert.Equal(ImageGroup.STATE.PLAYING, group.state);
     }
 
     [Fact]
