@@ -238,8 +238,8 @@ public class DialogKaiGuan : UIDialogBase
                 itemDataCeng.togZiKaiGuan.isOn = isOn;
                 if (!isOn)
                 {
-                    // This runs asynchronously after the total row has already read isZongKaiGuan,
-                    // so an off breaker found here does not update the total toggle.
+                    // Reads are answered inside send below, so this runs before the total row reads
+                    // isZongKaiGuan.
                     isZongKaiGuan = false;
                 }
             };
@@ -250,8 +250,7 @@ public class DialogKaiGuan : UIDialogBase
             // Function "03" reads 0x1D registers from address 0.
             ZhiNengKaiGuan.Instance.send(strAddress, "03", "0000001D");
 
-            // Replies arrive later, so dwDianLiang is still 0 here and the total row shows 0
-            // unless data arrived synchronously.
+            // The read above is answered locally and at once, so dwDianLiang holds this floor's use.
             dwZongDianLiang += dwDianLiang;
         }
 
@@ -266,9 +265,10 @@ public class DialogKaiGuan : UIDialogBase
         itemDataTmp.txtGuZhang.text = "";
         itemDataTmp.bAddress = 0;
 
+        // A pooled row still carries the listener of its last opening, so it goes before isOn is set.
+        itemDataTmp.togZiKaiGuan.onValueChanged.RemoveAllListeners();
         itemDataTmp.togZiKaiGuan.isOn = isZongKaiGuan;
 
-        itemDataTmp.togZiKaiGuan.onValueChanged.RemoveAllListeners();
         // Cascades to every row, including this total row itself (it has no listener loop issue
         // since setting the same value does not fire again).
         itemDataTmp.togZiKaiGuan.onValueChanged.AddListener((bool isOn) =>

@@ -111,6 +111,7 @@ public class ZhiNengKaiGuan : SingletonBase<ZhiNengKaiGuan>
 			Recv())
 		{
 			isRecving = false;
+			fRecvTime = 0;
 		}
 		// At most one received package is dispatched per frame.
 		var tcppackage = poolsRecv.Count > 0 ? poolsRecv.Dequeue() : null;
@@ -185,9 +186,9 @@ public class ZhiNengKaiGuan : SingletonBase<ZhiNengKaiGuan>
 		{
 			while (sp.BytesToRead > 0 || recvLen > 0)
 			{
-				// Waits until more than 3 bytes are pending, even when part of a frame is already
-				// buffered.
-				if (sp.BytesToRead <= 3)
+				// Waits until something is pending and, with what is buffered, more than 3 bytes are
+				// there, so the tail of a frame that is already partly buffered is read too.
+				if (sp.BytesToRead == 0 || sp.BytesToRead + recvLen <= 3)
 				{
 					return bCanDequeue;
 				}
@@ -253,11 +254,12 @@ public class ZhiNengKaiGuan : SingletonBase<ZhiNengKaiGuan>
 					recvLen -= lenData;
 					if (bDataType == 0x03)
 					{
-						// The bus address is swapped for the logical ID here so listeners only
-						// ever see IDs; a frame that fails this check is consumed and dropped.
-						if (p.data[2] == bRecvId)
+						// The bus address in wAddress (data[17], its low byte after the byte count and
+						// the 16-byte serial number) is swapped for the logical ID here so listeners
+						// only ever see IDs; a frame that fails this check is consumed and dropped.
+						if (p.data[17] == bRecvId)
 						{
-							p.data[2] = typeBytes[0];
+							p.data[17] = typeBytes[0];
 						}
 						else
 						{

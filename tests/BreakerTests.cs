@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.IO.Ports;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -83,12 +85,17 @@ public class BreakerTests
             Assert.Contains("zonghelou" + i + " | Renderer matGuan", strOut);
         }
 
-        // Closing scales the background to 0; the dialog reopened from the pool shows it whole.
+        // Closing scales the background to 0; the dialog reopened from the pool shows it whole. With
+        // 2F read as off, the reopened total row shows off and writes only 2F, not every floor.
+        Row(6).togZiKaiGuan.isOn = true;
         Player.Execute("click UIRoot/DialogKaiGuan(Clone)/objBG/btnClose");
         Player.Execute("wait 1");
-        Player.Execute("click Model/3DUI/objZonghe");
-        Player.Execute("wait 1");
+        ZhiNengKaiGuan.Instance.dicAddress_KaiGuanInfo[2].wState = 1;
+        strOut = Player.Execute("click Model/3DUI/objZonghe") + Player.Execute("wait 1");
         Assert.Equal(1f, GameObject.Find("UIRoot/DialogKaiGuan(Clone)/objBG").transform.localScale.x);
+        Assert.Contains("485 send:0001170206000C00FF", strOut);
+        Assert.DoesNotContain("485 send:0001170106000C00FF", strOut);
+        Assert.False(Row(6).togZiKaiGuan.isOn);
 
         strOut = Player.Execute("click " + ROW + "/btnHistory") + Player.Execute("show");
         Assert.Contains("DialogHistoryDay(Clone)", strOut);
@@ -247,8 +254,7 @@ public class BreakerTests
         };
         Func<byte, uint, byte[]> reply = (bEcho, dw) =>
         {
-            var info = new CMD_KAI_GUAN_INFO { wAddress = 7, wState = 1, dwZongDianLiang = dw };
-            info.arrBChuanHao_____16[1] = bEcho;
+            var info = new CMD_KAI_GUAN_INFO { wAddress = bEcho, wState = 1, dwZongDianLiang = dw };
             return withCrc(new byte[] { 1, 3, 0x3A }.Concat(info.getBytes()).ToArray());
         };
         uint dwNow = LocalSaveKaiGuanData.Instance.saveData.dicStrAddress_listHistoryData["7"].Last().dwDianLiang + 5;
@@ -260,11 +266,13 @@ public class BreakerTests
         strOut = put(frame[20..]) + Player.Execute("show");
         Assert.Contains("recvLen:63 lenData:63", strOut);
         Assert.Equal(dwNow, zk.dicAddress_KaiGuanInfo[7].dwZongDianLiang);
-        Assert.Equal(7, zk.dicAddress_KaiGuanInfo[7].arrBChuanHao_____16[1]);
+        Assert.Equal(7, zk.dicAddress_KaiGuanInfo[7].wAddress);
         Assert.Contains("jiaoxuelou1 | Renderer matGuan", strOut);
 
-        // A write echo is 8 bytes, an exception reply 5.
-        Assert.Contains("485 rec type:0706 data:000C00FF", put(withCrc(Convert.FromHexString("0106000C00FF"))));
+        // A write echo is 8 bytes, an exception reply 5; an echo whose last 2 bytes come later is read whole.
+        byte[] echo = withCrc(Convert.FromHexString("0106000C00FF"));
+        Assert.DoesNotContain("485 rec", put(echo[..6]));
+        Assert.Contains("485 rec type:0706 data:000C00FF", put(echo[6..]));
         Assert.Contains("485 rec type:0783 data:02", put(withCrc(Convert.FromHexString("018302"))));
 
         // A read reply whose register holds another address is dropped.
@@ -273,11 +281,39 @@ public class BreakerTests
         Assert.DoesNotContain("485 rec", strOut);
         Assert.Equal(dwNow, zk.dicAddress_KaiGuanInfo[7].dwZongDianLiang);
 
-        // A bad CRC drops the frame and closes the port.
-        strOut = put(Convert.FromHexString("0106000C00FF0000"));
-        Assert.Contains("校验失败", strOut);
-        Assert.DoesNotContain("485 rec", strOut);
-        Assert.Null(zk.sp);
+        // A device of its own that answers after 2 s: the next request still waits the whole 3 s.
+        zk.close();
+        string dir = Path.Combine(fixture.strDir, "run");
+        var socat = Process.Start("socat", "pty,raw,echo=0,link=" + dir + "/COM9 pty,raw,echo=0,link=" + dir + "/bus9");
+        try
+        {
+            for (int i = 0; i < 50 && !File.Exists(dir + "/bus9"); i++)
+                Thread.Sleep(100);
+            zk.sp = new SerialPort(dir + "/COM9", 115200);
+            zk.sp.Open();
+            using var device = new FileStream(dir + "/bus9", FileMode.Open, FileAccess.Write, FileShare.ReadWrite, 0);
+            zk.send("01", "06", "000C0000");
+            Player.Execute("wait 2");
+            device.Write(withCrc(Convert.FromHexString("0106000C0000")));
+            zk.send("02", "06", "000C0000");
+            strOut = Player.Execute("wait 2.5");
+            Assert.Contains("485 rec type:0106", strOut);
+            Assert.DoesNotContain("TIMEOUT", strOut);
+            Assert.Contains("TIMEOUT", Player.Execute("wait 1"));
+
+            // A bad CRC drops the frame and closes the port.
+            device.Write(Convert.FromHexString("0106000C00FF0000"));
+            strOut = Player.Execute("wait 0.3");
+            Assert.Contains("校验失败", strOut);
+            Assert.DoesNotContain("485 rec", strOut);
+            Assert.Null(zk.sp);
+        }
+        finally
+        {
+            zk.close();
+            socat.Kill();
+            socat.WaitForExit();
+        }
     }
 
     [Fact]

@@ -113,7 +113,7 @@ public static class BreakerDevice
         ushort wID = (ushort)(bDtu == 2 ? 6 + bAddress : bDtu == 3 ? 10 + bAddress : bAddress);
         var info = new CMD_KAI_GUAN_INFO
         {
-            wAddress = wID,
+            wAddress = bAddress,
             wType = 1,
             wVersionYingJIan = 1,
             wVersionRuanJian = 1,
@@ -130,8 +130,6 @@ public static class BreakerDevice
             wPingLv = 50,
             wWenDu = 32,
         };
-        // The first register carries the bus address, which ZhiNengKaiGuan.Recv checks in a read answer.
-        info.arrBChuanHao_____16[1] = bAddress;
         return info.getBytes();
     }
 }
