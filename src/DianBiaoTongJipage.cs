@@ -158,9 +158,7 @@ public class DianBiaoTongJiPage : MonoBehaviour
         // before the first draw reads them.
         SetDianbiaoData();
         Init();
-        // The first draw always uses "kWh", even for the water meter, because strDanwei is only
-        // used by later toggle changes.
-        SetUpDianbiaoUI(dianBiaoTotelData, "kWh", "时", intNian.ToString(), intYue, intRi, dianBiaoTotelData.dianbiaoName, RIQITOGENUM.RI);
+        SetUpDianbiaoUI(dianBiaoTotelData, strDanwei, "时", intNian.ToString(), intYue, intRi, dianBiaoTotelData.dianbiaoName, RIQITOGENUM.RI);
 
         togNian.onValueChanged.AddListener(delegate
         {

@@ -40,8 +40,8 @@ public class DoubleBtnDialog : UIDialogBase
         txtContent.text = (string)sceneData[0];
 
         string title = (string)sceneData[1];
-        // An empty title falls back to the default heading.
-        if (title.Length == 0)
+        // A missing or empty title falls back to the default heading.
+        if (string.IsNullOrEmpty(title))
         {
             title = "提示";
         }

@@ -82,12 +82,12 @@ public class MonitorItemTip : PPPUIBase
         };
 
         
-        // The label is looked up and given its text only when none is assigned.
+        // The label is looked up when none is assigned; a null info leaves it empty, as the panel.
         if (label == null)
         {
             label = transform.Find("txtBianHao").GetComponent<TextMesh>();
-            label.text = info.strDescription;
         }
+        label.text = info != null ? info.strDescription : "";
 
 
         // Builds whose bundle ID starts with this prefix hide the label. The editor always shows
@@ -122,6 +122,12 @@ public class MonitorItemTip : PPPUIBase
         }
 
         
+
+        // A camera without info opens with empty fields, as its panel shows them.
+        if (info == null)
+        {
+            info = new VideoPlayerPC.CMD_VIDEO();
+        }
 
         //打开监控视频
         string strUrl = VideoPlayerPC.strVideoUrlRoot;

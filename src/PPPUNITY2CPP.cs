@@ -564,13 +564,14 @@ public class PPPUNITY2CPP : SingletonBase<PPPUNITY2CPP> {
         Texture2D t2d =
             new Texture2D((int)rect.width / 4, (int)rect.height / 4,
             TextureFormat.RGB24, false);
-        t2d.ReadPixels(rect, 0, 0);
+        t2d.ReadPixels(new Rect(0, 0, t2d.width, t2d.height), 0, 0);
         t2d.Apply();
         c.targetTexture = null;
         RenderTexture.active = null;
         UnityEngine.Object.Destroy(renderCurrent);
         //对图片数据进行 压缩等 返回bytes
         arrBDataSmall = t2d.EncodeToJPG();
+        UnityEngine.Object.Destroy(t2d);
 
         // The second pass renders at full size, and the PNG of that image is the return value.
         RenderTexture renderFull = new RenderTexture((int)rect.width,
@@ -587,7 +588,9 @@ public class PPPUNITY2CPP : SingletonBase<PPPUNITY2CPP> {
         c.targetTexture = null;
         RenderTexture.active = null;
         UnityEngine.Object.Destroy(renderFull);
-        return t2d1.EncodeToPNG();
+        byte[] bytes = t2d1.EncodeToPNG();
+        UnityEngine.Object.Destroy(t2d1);
+        return bytes;
     }
 
     public void XLShare(string strTitle, string strDetail, 

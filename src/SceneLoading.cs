@@ -208,6 +208,12 @@ public class SceneLoading : UIRootBase
                     }
                 }
             }
+            else
+            {
+                //本地路径(默认在Application.dataPath下)直接加载
+                strLocalFilePath = path;
+                isDownload = true;
+            }
         }
 
         if (isDownload)

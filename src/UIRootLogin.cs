@@ -127,12 +127,13 @@ public class UIRootLogin : UIRootBase
             foreach (var item in ps.Cast<Process>())
             {
                 if (item.HasExited)
-                    item.Start();
+                    Process.Start("osk.exe")?.Dispose();
+                item.Dispose();
             }
         }
         else
         {
-            Process.Start("osk.exe");
+            Process.Start("osk.exe")?.Dispose();
         }
     }
 }

@@ -272,10 +272,10 @@ public class UIRootMain : UIRootBase
         togShuiNengHao.onValueChanged.AddListener((isOn) => {
             if (isOn)
             {
-                // Water view hides the normal model and shows the transparent buildings plus the
-                // pipe network, with pipe child 3 (the same child togShuiGuan controls) switched
-                // on.
-                objModel.gameObject.SetActive(false);
+                // Water view hides the normal buildings (not the Model root, which holds the 3D
+                // labels) and shows the transparent buildings plus the pipe network, with pipe
+                // child 3 (the same child togShuiGuan controls) switched on.
+                objModel.transform.Find("jianzhu").gameObject.SetActive(false);
                 objtoumingjianzhu.gameObject.SetActive(true);
                 objguanxian.gameObject.SetActive(true);
                 objguanxian.transform.GetChild(3).gameObject.SetActive(true);
@@ -292,6 +292,7 @@ public class UIRootMain : UIRootBase
             else
             {
                 objModel.gameObject.SetActive(true);
+                objModel.transform.Find("jianzhu").gameObject.SetActive(true);
                 objtoumingjianzhu.gameObject.SetActive(false);
                 objguanxian.gameObject.SetActive(false);
                 obj3DUI.gameObject.SetActive(false);
@@ -398,6 +399,7 @@ public class UIRootMain : UIRootBase
                 // panel can show, so no other toggle stays visually on.
                 CloseOther(false);
                 objModel.gameObject.SetActive(true);
+                objModel.transform.Find("jianzhu").gameObject.SetActive(true);
                 objtoumingjianzhu.gameObject.SetActive(false);
                 objguanxian.gameObject.SetActive(false);
                 objSHTChoose.gameObject.SetActive(false);

@@ -179,8 +179,9 @@ public class VideoPlayerPC : PPPUIBase
                     // must match the ones set elsewhere exactly.
                     if (!string.IsNullOrEmpty(strCameraID))
                     {
-                        // The oldest preset is dropped first, so at most six are kept.
-                        if (SaveDataLocal.Instance.saveData.listCameraIDYuShe.Count >= MonitorGridVideo.MAX_VIDEO)
+                        // The oldest preset is dropped before a new one is added, so at most six are kept.
+                        if (SaveDataLocal.Instance.saveData.listCameraIDYuShe.Count >= MonitorGridVideo.MAX_VIDEO
+                            && SaveDataLocal.Instance.saveData.listCameraIDYuShe.Contains(strCameraID) == false)
                         {
                             SaveDataLocal.Instance.saveData.listCameraIDYuShe.RemoveAt(0);
                         }

@@ -31,8 +31,8 @@ public class YanLianInit : MonoBehaviour
     {
         if (btnClose!=null)
         {
-            // Clearing first keeps Start from stacking duplicate close handlers on a button shared
-            // with other code.
+            // Clearing first drops VideoPlayerPC's grid close on this shared button, which would
+            // destroy this player (it is not pooled); here closing only hides it.
             btnClose.onClick.RemoveAllListeners();
             btnClose.onClick.AddListener(() =>
             {

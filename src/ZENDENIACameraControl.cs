@@ -126,8 +126,8 @@ public class ZENDENIACameraControl : MonoBehaviour
         if (Input.GetMouseButtonDown(1))
         {
             isRight = true;
-            // On touch devices the second finger can register as button 1; its starting angle
-            // becomes the reference for the twist threshold.
+            // Button 1 pressed while two fingers are down also takes their angle as the twist
+            // reference.
             if (Input.touchCount == 2)
             {
                 angleBegin = getAngle_360(Input.GetTouch(1).position, Input.GetTouch(0).position);
@@ -147,7 +147,7 @@ public class ZENDENIACameraControl : MonoBehaviour
         // While a selected UI element sits inside a ScrollRect, the camera ignores input so that
         // dragging the list does not pan the view.
         if (
-            EventSystem.current.currentSelectedGameObject != null && EventSystem.current.pixelDragThreshold > 0
+            EventSystem.current != null && EventSystem.current.currentSelectedGameObject != null && EventSystem.current.pixelDragThreshold > 0
             && EventSystem.current.currentSelectedGameObject.GetComponentInParent<UnityEngine.UI.ScrollRect>() != null)
         {
             return;
@@ -179,6 +179,12 @@ public class ZENDENIACameraControl : MonoBehaviour
                 float t = (fDoubleTouchDisLast - fDoubleTouchDisCurrent) * 0.1f;
                 if (!isRotate)
                 {
+                    // The first pinch frame takes the fingers' angle as the twist reference, since
+                    // a second touch does not press mouse button 1.
+                    if (fDoubleTouchDisLast == 0f)
+                    {
+                        angleBegin = getAngle_360(Input.GetTouch(1).position, Input.GetTouch(0).position);
+                    }
                     //开始旋转
                     if (Mathf.Abs(getAngle_360(Input.GetTouch(1).position, Input.GetTouch(0).position) - angleBegin) > ROTATE_ANGLE_BEGIN)
                     {
@@ -341,6 +347,11 @@ public class ZENDENIACameraControl : MonoBehaviour
         float tValue = from_.y - to_.y;
         //斜边
         float xValue = Mathf.Sqrt(Mathf.Pow(dValue, 2) + Mathf.Pow(tValue, 2));
+        // Two equal points have no angle; 0 lets the caller start over instead of storing NaN.
+        if (xValue == 0)
+        {
+            return 0;
+        }
         //夹角的cos值
         float cValue = Mathf.Acos(dValue / xValue);
         //夹角的Y值

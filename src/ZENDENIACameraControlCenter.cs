@@ -79,9 +79,8 @@ public class ZENDENIACameraControlCenter : MonoBehaviour
         //触控板匹配
         if (!Input.mouseScrollDelta.Equals(Vector2.zero))
         {
-            // The wheel delta is scaled by frame time here and again in OnScaleCamera, so the zoom
-            // step depends on deltaTime squared.
-            OnScaleCamera(Input.mouseScrollDelta.y * Time.deltaTime * 150);
+            // A wheel notch is one step, whatever the frame time: 2.5 degrees.
+            OnScaleCamera(Input.mouseScrollDelta.y * 2.5f);
         }
         else
         {
@@ -93,7 +92,8 @@ public class ZENDENIACameraControlCenter : MonoBehaviour
                 float t = (fDoubleTouchDisLast - fDoubleTouchDisCurrent) * 0.1f;
                 if (fDoubleTouchDisLast != 0f)
                 {
-                    OnScaleCamera(t);//缩放摄像机
+                    // Multiplying by deltaTime times 60 normalizes the step to a 60 fps frame.
+                    OnScaleCamera(t * Time.deltaTime * 60);//缩放摄像机
                 }
                 fDoubleTouchDisLast = fDoubleTouchDisCurrent;
             }
@@ -174,8 +174,7 @@ public class ZENDENIACameraControlCenter : MonoBehaviour
     private void OnScaleCamera(float delta)
     {
         float size = cam.fieldOfView;
-        // Multiplying by deltaTime times 60 normalizes the step to a 60 fps frame.
-        size += delta * Time.deltaTime * fRate * 60;
+        size += delta * fRate;
         if (size <= fScrollMax && size >= fScrollMin)
         {
             cam.fieldOfView = size;

@@ -78,7 +78,8 @@ public class ZENDENIACameraControlCenter1 : MonoBehaviour
         //触控板匹配
         if (!Input.mouseScrollDelta.Equals(Vector2.zero))
         {
-            OnScaleCamera(Input.mouseScrollDelta.y * Time.deltaTime * 150);
+            // A wheel notch is one step, whatever the frame time: 2.5 degrees.
+            OnScaleCamera(Input.mouseScrollDelta.y * 2.5f);
         }
         else
         {
@@ -90,7 +91,7 @@ public class ZENDENIACameraControlCenter1 : MonoBehaviour
                 float t = (fDoubleTouchDisLast - fDoubleTouchDisCurrent) * 0.1f;
                 if (fDoubleTouchDisLast != 0f)
                 {
-                    OnScaleCamera(t);//缩放摄像机
+                    OnScaleCamera(t * Time.deltaTime * 60);//缩放摄像机
                 }
                 fDoubleTouchDisLast = fDoubleTouchDisCurrent;
             }
@@ -141,7 +142,7 @@ public class ZENDENIACameraControlCenter1 : MonoBehaviour
     private void OnScaleCamera(float delta)
     {
         float size = cam.fieldOfView;
-        size += delta * Time.deltaTime * fRate * 60;
+        size += delta * fRate;
         if (size <= fScrollMax && size >= fScrollMin)
         {
             cam.fieldOfView = size;

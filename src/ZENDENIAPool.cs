@@ -208,10 +208,10 @@ public class ZENDENIAPool
                 {
                     return null;
                 }
-                // On first use the generated template itself is handed out instead of a copy, so
-                // later clones are made from an object that may already have been moved or edited
-                // by its user.
-                objClone = objPrefab;
+                // The template stays under the cache parent and is never handed out; only clones
+                // are.
+                objClone = GameObject.Instantiate(objPrefab) as GameObject;
+                objPrefab.transform.SetParent(getCacheParent());
 
                 List<Transform> listTransforms = new List<Transform>();
                 _dicPrefabPath_TransformsCache[strImagePath] = listTransforms;
@@ -563,6 +563,7 @@ public class ZENDENIAPool
                 if(imgGroup.mySprites == null || imgGroup.mySprites.Length == 0)
                 {
                     ZENDENIA.zendeniaShow(true);
+                    GameObject.Destroy(objGameObject);
                     return null;
                 }
                 if(repeatCount <= 0)
@@ -608,6 +609,7 @@ public class ZENDENIAPool
         if(imageGroup == null)
         {
             ZENDENIA.zendeniaShow(true);
+            return null;
         }
         else
         {

@@ -72,7 +72,7 @@ public class LibraryTests
             Assert.Equal(1, utils.isWeixinAvailible());
             Assert.Equal("", utils.getNowTime());
             Assert.False(utils.JumpThirdApp("x"));
-            Assert.Throws<NullReferenceException>(() => utils.unityToCpp("x"));
+            Assert.Equal("", utils.unityToCpp("x"));
 
             pp.CopyStr("复制的文字");
             Assert.Equal("复制的文字", GUIUtility.systemCopyBuffer);
@@ -167,6 +167,10 @@ public class LibraryTests
         Assert.Same(group.mySprites[0], group._image.sprite);
         Assert.Same(group, ZENDENIAPool.createImageGroup("LibraryTests/group", "Monitor", objRoot.transform, 2f, 1));
         Assert.Equal(ImageGroup.STATE.PLAYING, group.state);
+        // A change to the first image copy does not reach later copies; a prefab's name gives no image group.
+        UIUtils.AddChild(ZENDENIAPool.CreateWithImage2D("Monitor/imgvideomin", objRoot.transform));
+        Assert.Equal(0, ZENDENIAPool.CreateWithImage2D("Monitor/imgvideomin", objRoot.transform).transform.childCount);
+        Assert.Null(ZENDENIAPool.createImageGroup(strItem, "Monitor", objRoot.transform, 2f));
 
         // A scene change destroys the image template, the group and their pool copies; both paths make new ones.
         ZENDENIAPool.CreateWithImage2D("Monitor/imgvideomax", objRoot.transform);
@@ -345,6 +349,10 @@ public class LibraryTests
         Player.Execute("click UIRoot/DoubleBtnDialog(Clone)/traRoot/btnClose");
         Assert.Null(isOk);
         Assert.False(dialog.gameObject.activeSelf);
+        mgr.PushDialogImmediately(UIDialog.DoubleBtnDialog, "无标题", null, (Action<bool>)(b => isOk = b));
+        Assert.Equal("提示", dialog.txtTitle.text);
+        Player.Execute("click UIRoot/DoubleBtnDialog(Clone)/traRoot/btnOk");
+        Assert.True(isOk);
 
         FlyTipsMgr.instance.timeShow = 0.3f;
         FlyTipsMgr.instance.Show("飘字提示");

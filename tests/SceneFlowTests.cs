@@ -114,10 +114,9 @@ public class SceneFlowTests
         Assert.False(File.Exists(strNope));
         try
         {
-            // A bundle whose URL is not http and not on disk: the loading screen waits until btnBack.
+            // A bundle at a local address (the default, beside the build) is loaded from there.
             SceneLoading.setAssetBundleSceneNames(new[] { "SceneDianBiao" });
-            Assert.EndsWith("ACTIVE SceneLoading", Loading("SceneDianBiao", "SceneLogin", "wait 1"));
-            Assert.EndsWith("ACTIVE SceneSerialNumber", Loading("SceneDianBiao", "SceneSerialNumber", "wait 0.5", "click UIRoot/btnBack", "wait 1"));
+            Assert.EndsWith("ACTIVE SceneDianBiao", Loading("SceneDianBiao", "SceneLogin", "wait 1"));
             SceneLoading.setAssetBundleSceneNames(new[] { "SceneDianBiao" }, Environment.GetEnvironmentVariable("CAMPUS_OUTSIDE_HOST") + "/bundles");
             strOut = Loading("SceneDianBiao", "SceneSerialNumber", "wait 2");
             Assert.Contains("[ABDownLoad.download]文件下载失败", strOut);
@@ -178,8 +177,8 @@ public class SceneFlowTests
             R + "togJianKong on|UIRoot/objSHTChoose=1|Model/objSheXiangTou/SHTF1=1",
             F + "togF2 on|Model/objSheXiangTou/SHTF2=1", F + "togF2 off|Model/objSheXiangTou/SHTF2=0",
             R + "togJianKong off|UIRoot/objSHTChoose=0|Model/objSheXiangTou/SHTF1=0|Model/objSheXiangTou/SHTF3=0",
-            R + "togShuiNengHao on|Model=0|guanxian/toumingjianzhu=1|guanxian/shuiguan=1|UIRoot/imgFenYeNengHao/txtZongShuiLiang=1|UIRoot/imgFenYeNengHao/txtZongDianLiang=0",
-            R + "togShuiNengHao off|Model=1|guanxian=0|Model/3DUI=0",
+            R + "togShuiNengHao on|Model/jianzhu=0|Model/3DUI/objZonghe/txtDayYongshui=1|guanxian/toumingjianzhu=1|guanxian/shuiguan=1|UIRoot/imgFenYeNengHao/txtZongShuiLiang=1|UIRoot/imgFenYeNengHao/txtZongDianLiang=0",
+            R + "togShuiNengHao off|Model=1|Model/jianzhu=1|guanxian=0|Model/3DUI=0",
             R + "togNengHao off|UIRoot/imgFenYeNengHao=0",
             R + "togNengHao on|UIRoot/imgFenYeNengHao=1|Model/3DUI=1",
             "click UIRoot/imgFenYeNengHao/btnChaKan|UIRoot/imgXiangQing=1", "click UIRoot/imgXiangQing/btnXQBack|UIRoot/imgXiangQing=0",

@@ -159,7 +159,8 @@ public class ViewJobTests
         ShuiDianbiaoAni.BiaoType = 1;
         try
         {
-            s = Player.RunScene("SceneDianBiao", "click UIRoot/objdianbiaoPage/btnChaKan", "toggle " + T + "togNian on", "show");
+            s = Player.RunScene("SceneDianBiao", "click UIRoot/objdianbiaoPage/btnChaKan", "show", "toggle " + T + "togNian on", "show");
+            Assert.Contains("txtDanwei | Text \"吨\"\n    txtHengzhouDanwei | Text \"时\"", s);
             Assert.Contains("Model\n  SB\n    shuibiaomen\n", s);
             Assert.Contains("txtBiaoming | Text \"9楼用水量统计表-7GOS2\"\n    txtDanwei | Text \"吨\"", s);
             s = run("click " + T + "btnClose", "toggle UIRoot/objdianbiaoPage/togBiaojuxingxi on", "show", "toggle UIRoot/objdianbiaoPage/togYunxing on", "show");
@@ -198,6 +199,9 @@ public class ViewJobTests
         Assert.Equal(pos1, cam.position);
         // Right drag: the cursor turns 45 degrees around the screen centre, the camera yaws 45 degrees.
         run(drag(1, 1260, 840, 960, 840));
+        Assert.Equal(rot0.eulerAngles.y + 45, cam.eulerAngles.y, 0.01);
+        // The exact screen centre has no angle: a right drag from there turns nothing.
+        run(drag(1, 960, 540, 1260, 540));
         Assert.Equal(rot0.eulerAngles.y + 45, cam.eulerAngles.y, 0.01);
         // Scroll zooms within 20..70; a step that would leave the range is dropped.
         run("scroll 5");
@@ -270,6 +274,9 @@ public class ViewJobTests
         run(drag(0, 960, 540, 960, 648));
         run(drag(0, 960, 540, 960, 648));
         Assert.Equal(12.565, cam.transform.eulerAngles.x, 0.01);
+        // A wheel notch zooms 2.5 degrees at any frame time.
+        run("scroll 2");
+        Assert.Equal(65, cam.fieldOfView, 0.001);
         UnityEngine.Object.DestroyImmediate(center);
         // Center1: horizontal drag orbits the model the other way, vertical drag moves the height within bounds.
         cam.transform.position = new Vector3(0, 10, -20);
@@ -281,6 +288,8 @@ public class ViewJobTests
         Assert.Equal(-10, cam.transform.position.y, 0.01);
         run(drag(0, 960, 540, 960, 640));
         Assert.Equal(-10, cam.transform.position.y, 0.01);
+        run("scroll -2");
+        Assert.Equal(60, cam.fieldOfView, 0.001);
         // CameraControlDialog moves the Transform it was given while a button is held; btnManYou sets the fixed pose.
         GameObject objDialog = View.Parse("CameraControlDialog RectTransform\n  btnRotateUp Button\n  btnRotateDown Button\n"
             + "  btnRotateLeft Button\n  btnRotateRight Button\n  btnForward Button\n  btnBackWard Button\n  btnManYou Button");
@@ -321,6 +330,12 @@ public class ViewJobTests
         VideoPlayerPC.initData("1003_u3_c_ip3\n1004_u4_d_ip4", listIcon);
         Assert.Equal("rtsp://root/IP", VideoPlayerPC.strVideoUrlRoot);
         Assert.Equal(new[] { "1004" }, VideoPlayerPC.dicMonitorID.Keys);
+        // An icon without info gets an empty label, and a click opens its player with empty fields.
+        MonitorItemTip tip = listIcon[2].AddComponent<MonitorItemTip>();
+        tip.setValue("1003", null);
+        Assert.Equal("", tip.label.text);
+        MonitorItemTip.openCamera("1003", null);
+        Assert.Equal("rtsp://root/", MonitorGridVideo.Instance.transform.GetChild(0).GetComponent<VideoPlayerPC>().strPath);
     }
 
     [Fact]

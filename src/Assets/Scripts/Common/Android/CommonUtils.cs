@@ -222,8 +222,10 @@ namespace Assets.Scripts.Common.Android
 
 		public override string unityToCpp (string str)
 		{
-			// Unlike the other methods this has no null check, so it throws when jo is null.
-			return jo.Call<string> ("unityToCpp", str);
+			if (jo != null) {
+				return jo.Call<string> ("unityToCpp", str);
+			}
+			return "";
 		}
 
 
