@@ -5,7 +5,7 @@ using System.Text;
 
 public class RSAEncryptAndDecrypt
 {
-    public static string RsaEncryptSection(string publickey, string content, int iMaxCount = 4)
+    public static string RsaEncryptSection(string publickey, string content)
     {
         string result;
         if (string.IsNullOrEmpty(content))
@@ -18,7 +18,6 @@ public class RSAEncryptAndDecrypt
         }
         else
         {
-            int i = 0;
             using (RSACryptoServiceProvider rsac = new RSACryptoServiceProvider())
             {
                 byte[] contentbyte = Encoding.UTF8.GetBytes(content);
@@ -38,29 +37,14 @@ public class RSAEncryptAndDecrypt
                             {
                                 byte[] bufferSub = new byte[readLen];
                                 Array.Copy(buffer, 0, bufferSub, 0, readLen);
-                                if (i > iMaxCount)
-                                {
-                                    msOutput.Write(bufferSub, 0, bufferSub.Length);
-                                }
-                                else
-                                {
-                                    byte[] tmpBytes = rsac.Encrypt(bufferSub, false);
-                                    msOutput.Write(tmpBytes, 0, tmpBytes.Length);
-                                }
+                                byte[] tmpBytes = rsac.Encrypt(bufferSub, false);
+                                msOutput.Write(tmpBytes, 0, tmpBytes.Length);
                             }
                             else
                             {
-                                if (i > iMaxCount)
-                                {
-                                    msOutput.Write(buffer, 0, buffer.Length);
-                                }
-                                else
-                                {
-                                    byte[] tmpBytes = rsac.Encrypt(buffer, false);
-                                    msOutput.Write(tmpBytes, 0, tmpBytes.Length);
-                                }
+                                byte[] tmpBytes = rsac.Encrypt(buffer, false);
+                                msOutput.Write(tmpBytes, 0, tmpBytes.Length);
                             }
-                            i++;
                             readLen = msInput.Read(buffer, 0, bufferSize);
                         }
                         result = Convert.ToBase64String(msOutput.ToArray());
@@ -76,7 +60,7 @@ public class RSAEncryptAndDecrypt
     /// </summary>
     /// <param name="content"></param>
     /// <returns></returns>
-    public static string RsaDecryptSection(string privatekey, string content, int iMaxCount = 4)
+    public static string RsaDecryptSection(string privatekey, string content)
     {
         string result;
         if (string.IsNullOrEmpty(content))
@@ -89,7 +73,6 @@ public class RSAEncryptAndDecrypt
         }
         else
         {
-            int i = 0;
             using (RSACryptoServiceProvider rsac = new RSACryptoServiceProvider())
             {
                 byte[] contentbyte = Convert.FromBase64String(content);
@@ -110,29 +93,14 @@ public class RSAEncryptAndDecrypt
                             {
                                 byte[] bufferSub = new byte[readLen];
                                 Array.Copy(buffer, 0, bufferSub, 0, readLen);
-                                if (i > iMaxCount)
-                                {
-                                    msOutput.Write(bufferSub, 0, bufferSub.Length);
-                                }
-                                else
-                                {
-                                    byte[] tmpBytes = rsac.Decrypt(bufferSub, false);
-                                    msOutput.Write(tmpBytes, 0, tmpBytes.Length);
-                                }
+                                byte[] tmpBytes = rsac.Decrypt(bufferSub, false);
+                                msOutput.Write(tmpBytes, 0, tmpBytes.Length);
                             }
                             else
                             {
-                                if (i > iMaxCount)
-                                {
-                                    msOutput.Write(buffer, 0, buffer.Length);
-                                }
-                                else
-                                {
-                                    byte[] tmpBytes = rsac.Decrypt(buffer, false);
-                                    msOutput.Write(tmpBytes, 0, tmpBytes.Length);
-                                }
+                                byte[] tmpBytes = rsac.Decrypt(buffer, false);
+                                msOutput.Write(tmpBytes, 0, tmpBytes.Length);
                             }
-                            i++;
                             readLen = msInput.Read(buffer, 0, bufferSize);
                         }
                         result = Encoding.UTF8.GetString(msOutput.ToArray());

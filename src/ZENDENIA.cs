@@ -282,9 +282,9 @@ public static class ZENDENIA
         return isGbk ? _gb2312.GetString(data, 0, len) : Encoding.UTF8.GetString(data, 0, len);
     }
 
-    public static byte[] getByteWithStr(string str)
+    public static byte[] getByteWithStr(string str, bool isGbk = false)
     {
-        return Encoding.UTF8.GetBytes(str);
+        return isGbk ? _gb2312.GetBytes(str) : Encoding.UTF8.GetBytes(str);
     }
 
     /// <summary>

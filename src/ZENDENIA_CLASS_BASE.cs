@@ -143,9 +143,13 @@ public class ZENDENIA_CLASS_BASE {
                     else
                     {
                         byte[] array2 = ZENDENIA.readerReadBytes(binaryReader, num3);
+                        GCHandle handleArr = GCHandle.Alloc(arr, GCHandleType.Pinned);
+                        GCHandle handleBytes = GCHandle.Alloc(array2, GCHandleType.Pinned);
                         IntPtr destination = Marshal.UnsafeAddrOfPinnedArrayElement(arr, 0);
                         IntPtr source = Marshal.UnsafeAddrOfPinnedArrayElement<byte>(array2, 0);
                         ZENDENIA.memcpy(destination, source, num3);
+                        handleBytes.Free();
+                        handleArr.Free();
                     }
                     fieldInfo.SetValue(this, arr);
                 }
@@ -469,7 +473,7 @@ public class ZENDENIA_CLASS_BASE {
                     {
                         text = "";
                     }
-                    byte[] byteWithStr = ZENDENIA.getByteWithStr(text);
+                    byte[] byteWithStr = ZENDENIA.getByteWithStr(text, fieldInfo.Name.StartsWith("GBK"));
                     byte[] array3 = new byte[num3];
                     int num4 = (num3 - 1 > byteWithStr.Length) ? byteWithStr.Length : (num3 - 1);
                     ZENDENIA.memcpy(array3, byteWithStr, num4, 0, 0);
@@ -488,7 +492,7 @@ public class ZENDENIA_CLASS_BASE {
                     byte[] array6 = new byte[4 * num5];
                     if (array5 != null)
                     {
-                        for (int i = 0; i < array5.Length; i++)
+                        for (int i = 0; i < array5.Length && i < num5; i++)
                         {
                             byte[] bytes = BitConverter.GetBytes(array5[i]);
                             ZENDENIA.memcpy(array6, bytes, 4, i * 4, 0);
@@ -505,10 +509,12 @@ public class ZENDENIA_CLASS_BASE {
                         break;
                     }
                     object value = fieldInfo.GetValue(this);
+                    byte[] array10 = new byte[ZENDENIA.parseInt(array7[1])];
                     if (value != null)
                     {
-                        binaryWriter.Write((byte[])value);
+                        ZENDENIA.memcpy(array10, (byte[])value, Math.Min(array10.Length, ((byte[])value).Length));
                     }
+                    binaryWriter.Write(array10);
                 }
                 else if (fieldInfo.FieldType.BaseType == typeof(Array))
                 {
@@ -522,10 +528,10 @@ public class ZENDENIA_CLASS_BASE {
                         {
                             for (int j = 0; j < arr.Length; j++)
                             {
-                                ZENDENIA_CLASS_BASE zendenia_CLASS_BASE = array8.GetValue(j) as ZENDENIA_CLASS_BASE;
+                                ZENDENIA_CLASS_BASE zendenia_CLASS_BASE = array8?.GetValue(j) as ZENDENIA_CLASS_BASE;
                                 if (zendenia_CLASS_BASE != null)
                                 {
-                                    binaryWriter.Write(zendenia_CLASS_BASE.getBytes(false));
+                                    binaryWriter.Write(zendenia_CLASS_BASE.getBytes(isGaoWeiZaiQian));
                                 }
                                 else
                                 {
@@ -543,10 +549,10 @@ public class ZENDENIA_CLASS_BASE {
                             {
                                 for (int l = 0; l < arr.GetLength(1); l++)
                                 {
-                                    ZENDENIA_CLASS_BASE zendenia_CLASS_BASE2 = array8.GetValue(k, l) as ZENDENIA_CLASS_BASE;
+                                    ZENDENIA_CLASS_BASE zendenia_CLASS_BASE2 = array8?.GetValue(k, l) as ZENDENIA_CLASS_BASE;
                                     if (zendenia_CLASS_BASE2 != null)
                                     {
-                                        binaryWriter.Write(zendenia_CLASS_BASE2.getBytes(false));
+                                        binaryWriter.Write(zendenia_CLASS_BASE2.getBytes(isGaoWeiZaiQian));
                                     }
                                     else
                                     {
@@ -568,12 +574,17 @@ public class ZENDENIA_CLASS_BASE {
                     {
                         if (array8 == null)
                         {
+                            binaryWriter.Write(new byte[num6]);
                             continue;
                         }
                         byte[] array9 = new byte[num6];
+                        GCHandle handleBytes = GCHandle.Alloc(array9, GCHandleType.Pinned);
+                        GCHandle handleArr = GCHandle.Alloc(array8, GCHandleType.Pinned);
                         IntPtr destination = Marshal.UnsafeAddrOfPinnedArrayElement<byte>(array9, 0);
                         IntPtr source = Marshal.UnsafeAddrOfPinnedArrayElement(array8, 0);
-                        ZENDENIA.memcpy(destination, source, num6);
+                        ZENDENIA.memcpy(destination, source, Math.Min(num6, Buffer.ByteLength(array8)));
+                        handleArr.Free();
+                        handleBytes.Free();
                         binaryWriter.Write(array9);
                     }
                     else
@@ -600,7 +611,11 @@ public class ZENDENIA_CLASS_BASE {
                     ZENDENIA_CLASS_BASE zendenia_CLASS_BASE3 = fieldInfo.GetValue(this) as ZENDENIA_CLASS_BASE;
                     if (zendenia_CLASS_BASE3 != null)
                     {
-                        binaryWriter.Write(zendenia_CLASS_BASE3.getBytes(false));
+                        binaryWriter.Write(zendenia_CLASS_BASE3.getBytes(isGaoWeiZaiQian));
+                    }
+                    else
+                    {
+                        binaryWriter.Write(new byte[(Activator.CreateInstance(fieldInfo.FieldType) as ZENDENIA_CLASS_BASE).getSize()]);
                     }
                 }
             }

@@ -234,6 +234,15 @@ public class LibraryTests
         public byte bEnd;
     }
 
+    public class Outer : ZENDENIA_CLASS_BASE
+    {
+        public CMD_KAI_GUAN_INFO info;
+        public CMD_KAI_GUAN_INFO[] arrInfo_____1;
+        public ushort[] arrW_____1;
+        public byte[] arrB_____2;
+        public byte bEnd;
+    }
+
     [Fact]
     public void BinaryCodecReadsAndWritesByFieldSizes()
     {
@@ -262,6 +271,14 @@ public class LibraryTests
         rec.str_____6 = "abcdefgh";
         Assert.Equal(Encoding.ASCII.GetBytes("abcde\0").Concat(new byte[] { 1, 0, 2, 0 }), rec.getBytes().Take(10));
         Assert.Equal(9, rec.getBytes()[14]);
+        rec.GBKname_____4 = "中";
+        Assert.Equal(new byte[] { 0xD6, 0xD0, 0, 0 }, rec.getBytes().Skip(10).Take(4));
+
+        // A nested structure keeps the byte order; unset or short arrays still fill their declared room.
+        byte[] outer = new Outer { info = info, arrB_____2 = new byte[] { 5 }, bEnd = 7 }.getBytes(true);
+        Assert.Equal(data, outer.Take(58));
+        Assert.Equal(new byte[] { 0, 0, 5, 0, 7 }, outer.Skip(116));
+        Assert.Equal(7, new Outer { bEnd = 7 }.getBytes()[120]);
     }
 
     [Fact]
@@ -297,8 +314,9 @@ public class LibraryTests
         byte[] plain = Encoding.UTF8.GetBytes(str);
         string strEnc = RSAEncryptAndDecrypt.RsaEncryptSection(strPublic, str);
         byte[] enc = Convert.FromBase64String(strEnc);
-        Assert.Equal(5 * 256 + plain.Length - 5 * 245, enc.Length);
-        Assert.Equal(plain.Skip(5 * 245), enc.Skip(5 * 256));
+        // Every 245-byte block, the sixth and later too, becomes 256 encrypted bytes.
+        Assert.Equal((plain.Length + 244) / 245 * 256, enc.Length);
+        Assert.NotEqual(plain.Skip(5 * 245).Take(245), enc.Skip(5 * 256).Take(245));
         Assert.NotEqual(plain.Take(245), enc.Take(245));
         Assert.Equal(str, RSAEncryptAndDecrypt.RsaDecryptSection(strPrivate, strEnc));
 
