@@ -144,7 +144,7 @@ public class HttpHelper
         }
         catch (System.Exception ex)
         {
-            ZENDENIA.zendeniaShow(true, null);
+            ZENDENIA.zendeniaShow(true, ex);
         }
         return objRet;
     }
@@ -162,10 +162,13 @@ public class HttpHelper
             if (info.iErrCode == 0)
             {
                 Account accountRec = JsonMapper.ToObject<Account>(info.strJsonContent);
-                SaveDataLocal.Instance.saveData.strAccount = accountRec.strAccount;
-                SaveDataLocal.Instance.saveData.ID = accountRec.ID;
-                SaveDataLocal.Instance.saveData.strPassword = accountRec.strPassword;
-                SaveDataLocal.Instance.save();
+                if (isSaveLocal)
+                {
+                    SaveDataLocal.Instance.saveData.strAccount = accountRec.strAccount;
+                    SaveDataLocal.Instance.saveData.ID = accountRec.ID;
+                    SaveDataLocal.Instance.saveData.strPassword = accountRec.strPassword;
+                    SaveDataLocal.Instance.save();
+                }
                 actionOnSuccess?.Invoke(accountRec);
             }
         });

@@ -40,8 +40,12 @@ public class SceneFlowTests
                 pro.Kill();
             Assert.NotEmpty(arrOsk);
 
-            Player.RunScene("SceneLogin", "toggle UIRoot/togJiZhu off");
+            // Signed in without remembering: the account is not written to the save file.
+            Player.RunScene("SceneLogin", "toggle UIRoot/togJiZhu off", "type UIRoot/inputAccount admin", "type UIRoot/inputPassword 123456", "click UIRoot/btnSignIn", "wait 3");
+            Assert.Equal("SceneMain", SceneManager.GetActiveScene().name);
             Assert.Contains("\"isSaveLocal\":false", File.ReadAllText(strSave));
+            Assert.DoesNotContain("\"strAccount\":\"admin\"", File.ReadAllText(strSave));
+            Player.RunScene("SceneLogin");
             string strOut = Player.Execute("toggle UIRoot/togJiZhu on") + Player.Execute("type UIRoot/inputAccount admin")
                 + Player.Execute("type UIRoot/inputPassword 12345") + Player.Execute("click UIRoot/btnSignIn") + Player.Execute("wait 2") + Player.Execute("show");
             Assert.Contains("\"isSaveLocal\":true", File.ReadAllText(strSave));
