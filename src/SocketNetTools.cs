@@ -99,8 +99,8 @@ public class SocketNetTools : SingletonBase<SocketNetTools>
     /// <param name="onLogin"></param>
     public void login(Action<Account> onLogin)
     {
-        // Only one login callback is kept; each call replaces the previous one.
-        _onLogin = onLogin;
+        // Every callback waiting for the login reply is kept until that reply arrives.
+        _onLogin += onLogin;
         Account account = new Account();
         account.strAccount = SaveDataLocal.Instance.saveData.strAccount;
         account.strPassword = SaveDataLocal.Instance.saveData.strPassword;
@@ -135,11 +135,17 @@ public class SocketNetTools : SingletonBase<SocketNetTools>
                 // The count is taken first so actions added while the loop runs stay queued for
                 // the next frame and are not removed unrun.
                 int numMaxDoOneFrame = actionInMainThread.Count;
-                for (int i = 0; i < numMaxDoOneFrame; i++)
+                try
                 {
-                    actionInMainThread[i]();
+                    for (int i = 0; i < numMaxDoOneFrame; i++)
+                    {
+                        actionInMainThread[i]();
+                    }
                 }
-                actionInMainThread.RemoveRange(0, numMaxDoOneFrame);
+                finally
+                {
+                    actionInMainThread.RemoveRange(0, numMaxDoOneFrame);
+                }
             }
 
             // "ok" means connected; a single space means failed with no tip to show; any other
@@ -208,7 +214,7 @@ public class SocketNetTools : SingletonBase<SocketNetTools>
         }
         catch (Exception e)
         {
-            ZENDENIA.zendeniaShow(true, null);
+            ZENDENIA.zendeniaShow(true, e);
         }
     }
 
@@ -256,11 +262,13 @@ public class SocketNetTools : SingletonBase<SocketNetTools>
                 if (dataSend.Length + sizeof(ZENDENIA.TCP_Head) > ZENDENIA.SOCKET_TCP_BUFFER)
                 {
                     ZENDENIA.zendeniaShow(true, null);
+                    ZENDENIA.getObjLoading().SetActive(false);
                     return;
                 }
                 if (string.IsNullOrEmpty(strUrl))
                 {
                     ZENDENIA.zendeniaShow(true, null);
+                    ZENDENIA.getObjLoading().SetActive(false);
                     return;
                 }
 
@@ -276,10 +284,9 @@ public class SocketNetTools : SingletonBase<SocketNetTools>
                     {
                         int result = 0;
                         byte[] data = new byte[dataSend.Length + sizeof(ZENDENIA.TCP_Head)];
-                        IntPtr buffer = Marshal.UnsafeAddrOfPinnedArrayElement(data, 0);
-                        unsafe
+                        fixed (byte* buffer = data)
                         {
-                            ZENDENIA.TCP_Head* pHead = (ZENDENIA.TCP_Head*)(void*)buffer;
+                            ZENDENIA.TCP_Head* pHead = (ZENDENIA.TCP_Head*)buffer;
                             //数据长度，以机制头大小
                             pHead->TCPInfo.wPacketSize = (ushort)(sizeof(ZENDENIA.TCP_Head) + dataSend.Length);
 
@@ -582,9 +589,11 @@ public class SocketNetTools : SingletonBase<SocketNetTools>
     {
         // The reply payload is JSON text for an Account.
         Account account = LitJson.JsonMapper.ToObject<Account>(ZENDENIA.getStringWithByte(datas));
-        if (_onLogin != null)
+        Action<Account> onLogin = _onLogin;
+        _onLogin = null;
+        if (onLogin != null)
         {
-            _onLogin(account);
+            onLogin(account);
         }
     }
 }

@@ -37,10 +37,13 @@ public class NetTests
         try
         {
             SocketNetTools net = SocketNetTools.Instance;
-            Account account = null;
+            // Both callers waiting for the login are answered.
+            Account account = null, account2 = null;
             net.login(acc => account = acc);
-            waitFor(() => account != null);
+            net.login(acc => account2 = acc);
+            waitFor(() => account != null && account2 != null);
             Assert.Equal(2, account.ID);
+            Assert.Equal(2, account2.ID);
             Assert.True(net.Connected);
             // The login answer stamps the heartbeat with the wall clock's seconds since 1970.
             Assert.InRange(ZENDENIA.getTimeSecondSince1970() - net.timeLastHeartbeat, 0, 5);
