@@ -21,7 +21,7 @@ public class BaiDuTianQi : MonoBehaviour
     IEnumerator RequestWeather()
     {
 
-        var webRequest = UnityWebRequest.Get(Weatherurl);
+        using var webRequest = UnityWebRequest.Get(Weatherurl);
 
         yield return webRequest.SendWebRequest();
 

@@ -46,7 +46,7 @@ public class ZENDENIAHttp: SingletonBase<ZENDENIAHttp>
     }
     IEnumerator doGet(string url, System.Action<CMD_HTTP> act)
     {
-        UnityWebRequest request = UnityWebRequest.Get(url);
+        using UnityWebRequest request = UnityWebRequest.Get(url);
         yield return request.SendWebRequest();
 
         try
@@ -92,7 +92,7 @@ public class ZENDENIAHttp: SingletonBase<ZENDENIAHttp>
     }
     IEnumerator doPost<T>(string url, string strPost, System.Action<T> act)
     {
-        UnityWebRequest request = UnityWebRequest.Post(url,strPost);
+        using UnityWebRequest request = UnityWebRequest.Post(url,strPost);
         request.uploadHandler.contentType = "application/json;charset=UTF-8";
 
         yield return request.SendWebRequest();
@@ -128,7 +128,7 @@ public class ZENDENIAHttp: SingletonBase<ZENDENIAHttp>
     }
     IEnumerator doGetNoEncrypt(string url, System.Action<string> act)
     {
-        UnityWebRequest request = UnityWebRequest.Get(url);
+        using UnityWebRequest request = UnityWebRequest.Get(url);
         yield return request.SendWebRequest();
 
         try
