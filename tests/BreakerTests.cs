@@ -10,7 +10,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// Jobs 6-8 (breaker dialog, polling and totals, history charts) and the rules under them.
+// Breaker dialog, polling and totals, history charts, and the rules under them.
 [Collection("app")]
 public class BreakerTests
 {

@@ -5,9 +5,9 @@ using System.Net.Http;
 using UnityEngine;
 using Xunit;
 
-// Jobs 9-13 (video monitoring, drill video, meter page, weather, camera control) and their rules.
+// Video monitoring, drill video, meter page, weather and camera control, and their rules.
 [Collection("app")]
-public class ViewJobTests
+public class ViewTests
 {
     static string run(params string[] commands)
     {
