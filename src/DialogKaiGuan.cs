@@ -139,12 +139,12 @@ public class DialogKaiGuan : UIDialogBase
                     // Function "06" writes register 000C: 0000 switches on and 00FF switches off.
                     // The floor model's material is changed immediately, without waiting for a
                     // reply.
-                    ZhiNengKaiGuan.Instance.send(strSendAddress, "06", "000C0000");
+                    ZhiNengKaiGuan.Instance.send(strSendAddress, ZhiNengKaiGuan.RW_WRITE, ZhiNengKaiGuan.WRITE_KG_KAI);
                     ZENDENIA.changeMaterial(objLou.transform.GetChild(index).gameObject, "matKai");
                 }
                 else
                 {
-                    ZhiNengKaiGuan.Instance.send(strSendAddress, "06", "000C00FF");
+                    ZhiNengKaiGuan.Instance.send(strSendAddress, ZhiNengKaiGuan.RW_WRITE, ZhiNengKaiGuan.WRITE_KG_GUAN);
                     ZENDENIA.changeMaterial(objLou.transform.GetChild(index).gameObject, "matGuan");
                 }
             });
@@ -245,10 +245,10 @@ public class DialogKaiGuan : UIDialogBase
             };
             // The key is address plus function "03". The dictionary keeps one callback per key, so
             // a repeated address replaces the earlier entry there while both stay registered.
-            ZhiNengKaiGuan.Instance.AddEventListener(strAddress + "03", cbCengData);
-            dicAction[strAddress + "03"] = cbCengData;
+            ZhiNengKaiGuan.Instance.AddEventListener(strAddress + ZhiNengKaiGuan.RW_READ, cbCengData);
+            dicAction[strAddress + ZhiNengKaiGuan.RW_READ] = cbCengData;
             // Function "03" reads 0x1D registers from address 0.
-            ZhiNengKaiGuan.Instance.send(strAddress, "03", "0000001D");
+            ZhiNengKaiGuan.Instance.send(strAddress, ZhiNengKaiGuan.RW_READ, ZhiNengKaiGuan.READ_KG_STATE);
 
             // The read above is answered locally and at once, so dwDianLiang holds this floor's use.
             dwZongDianLiang += dwDianLiang;

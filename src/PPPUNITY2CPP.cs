@@ -152,10 +152,9 @@ public class PPPUNITY2CPP : SingletonBase<PPPUNITY2CPP> {
         // If the value cannot be parsed, nT stays 0, which passes the range check below and is
         // cast to enum value 0.
         int.TryParse(str, out nT);
-        // Only values 0 to 35 are accepted. This upper bound has to follow the number of
-        // UNITY2CPP_TYPE values.
+        // Only values from 0 up to, not including, UNITY2CPP_TYPE_END are accepted.
         if (nT < 0 ||
-            nT >= 36) {
+            nT >= (int)UNITY2CPP_TYPE.UNITY2CPP_TYPE_END) {
             //0表示有问题
             ZENDENIA.zendeniaShow(true, null);
             return type;
@@ -379,8 +378,8 @@ public class PPPUNITY2CPP : SingletonBase<PPPUNITY2CPP> {
         int nReturn = 100;
         if (ZENDENIA.isIPhone()) {
             Dictionary<string, string> dic = new Dictionary<string, string>();
-            dic[UNITY2CPP_TYPE_KEY] = 9.ToString();
-            int.TryParse(SingletonBase<PPPUNITY2CPP>.Instance.sendMessage(dic), out nReturn);
+            dic[UNITY2CPP_TYPE_KEY] = ((int)UNITY2CPP_TYPE.UNITY2CPP_TYPE_GET_BATTERY).ToString();
+            int.TryParse(Instance.sendMessage(dic), out nReturn);
         }
         else if (ZENDENIA.isAndroid()) {
             nReturn = commonUtils.getLeftPower();
@@ -397,8 +396,8 @@ public class PPPUNITY2CPP : SingletonBase<PPPUNITY2CPP> {
         // Platforms other than iPhone and Android report "wifi".
         if (ZENDENIA.isIPhone()) {
             Dictionary<string, string> dic = new Dictionary<string, string>();
-            dic[UNITY2CPP_TYPE_KEY] = 10.ToString();
-            str = SingletonBase<PPPUNITY2CPP>.Instance.sendMessage(dic);
+            dic[UNITY2CPP_TYPE_KEY] = ((int)UNITY2CPP_TYPE.UNITY2CPP_TYPE_GET_NET_TYPE).ToString();
+            str = Instance.sendMessage(dic);
         }
         else if (ZENDENIA.isAndroid()) {
             str = commonUtils.getNetworkType();
@@ -416,9 +415,9 @@ public class PPPUNITY2CPP : SingletonBase<PPPUNITY2CPP> {
     public void CopyStr(string str) {
         if (ZENDENIA.isIPhone()) {
             Dictionary<string, string> dic = new Dictionary<string, string>();
-            dic[UNITY2CPP_TYPE_KEY] = 13.ToString();
+            dic[UNITY2CPP_TYPE_KEY] = ((int)UNITY2CPP_TYPE.UNITY2CPP_TYPE_COPY_STR).ToString();
             dic["str"] = str;
-            SingletonBase<PPPUNITY2CPP>.Instance.sendMessage(dic);
+            Instance.sendMessage(dic);
         }
         else if (ZENDENIA.isAndroid()) {
             commonUtils.copyStr(str);
@@ -439,7 +438,7 @@ public class PPPUNITY2CPP : SingletonBase<PPPUNITY2CPP> {
         if (ZENDENIA.isIPhone()) {
             Dictionary<string, string> dic = new Dictionary<string, string>();
             dic["url"] = strUrl;
-            dic[UNITY2CPP_TYPE_KEY] = 16.ToString();
+            dic[UNITY2CPP_TYPE_KEY] = ((int)UNITY2CPP_TYPE.UNITY2CPP_TYPE_OPEN_OTHER_APP).ToString();
             string str = sendMessage(dic); //阻塞等待
             // Only the reply "0" means failure. An empty reply, including the "" that sendMessage
             // returns on error, counts as success.
@@ -461,8 +460,8 @@ public class PPPUNITY2CPP : SingletonBase<PPPUNITY2CPP> {
     public bool isWXInstall() {
         if (ZENDENIA.isIPhone()) {
             Dictionary<string, string> dic = new Dictionary<string, string>();
-            dic[UNITY2CPP_TYPE_KEY] = 7.ToString();
-            if (SingletonBase<PPPUNITY2CPP>.Instance.sendMessage(dic) == "0") {
+            dic[UNITY2CPP_TYPE_KEY] = ((int)UNITY2CPP_TYPE.UNITY2CPP_TYPE_WX_IS_INSTALL).ToString();
+            if (Instance.sendMessage(dic) == "0") {
                 return false;
             }
             return true;
@@ -483,8 +482,8 @@ public class PPPUNITY2CPP : SingletonBase<PPPUNITY2CPP> {
     /// </summary>
     public bool isXLInstall() {
         Dictionary<string, string> dic = new Dictionary<string, string>();
-        dic[UNITY2CPP_TYPE_KEY] = 22.ToString();
-        if (SingletonBase<PPPUNITY2CPP>.Instance.sendMessage(dic) == "0") {
+        dic[UNITY2CPP_TYPE_KEY] = ((int)UNITY2CPP_TYPE.UNITY2CPP_TYPE_XL_IS_INSTALL).ToString();
+        if (Instance.sendMessage(dic) == "0") {
             return false;
         }
         return true;
@@ -616,13 +615,13 @@ public class PPPUNITY2CPP : SingletonBase<PPPUNITY2CPP> {
             }
         }
         Dictionary<string, string> dic = new Dictionary<string, string>();
-        dic[UNITY2CPP_TYPE_KEY] = 20.ToString();
+        dic[UNITY2CPP_TYPE_KEY] = ((int)UNITY2CPP_TYPE.UNITY2CPP_TYPE_XL_SHARE).ToString();
         dic["strTitle"] = strTitle;
         dic["strDetail"] = strDetail;
         dic["strUrl"] = strUrl;
         dic["strPathImage"] = strPathImage;
         dic["SHARE_TYPE"] = ((int)type).ToString();
-        SingletonBase<PPPUNITY2CPP>.Instance.sendMessage(dic, action);
+        Instance.sendMessage(dic, action);
         // Platforms other than iPhone and Android get no native reply, so the action is invoked at
         // once with "".
         if (ZENDENIA.isIPhone() == false && ZENDENIA.isAndroid() == false)
@@ -653,13 +652,13 @@ public class PPPUNITY2CPP : SingletonBase<PPPUNITY2CPP> {
             }
         }
         Dictionary<string, string> dic = new Dictionary<string, string>();
-        dic[UNITY2CPP_TYPE_KEY] = 25.ToString();
+        dic[UNITY2CPP_TYPE_KEY] = ((int)UNITY2CPP_TYPE.UNITY2CPP_TYPE_MW_SHARE).ToString();
         dic["strTitle"] = strTitle;
         dic["strDetail"] = strDetail;
         dic["strUrl"] = strUrl;
         dic["strPathImage"] = strPathImage;
         dic["SHARE_TYPE"] = ((int)type).ToString();
-        SingletonBase<PPPUNITY2CPP>.Instance.sendMessage(dic, action);
+        Instance.sendMessage(dic, action);
         if (ZENDENIA.isIPhone() == false && ZENDENIA.isAndroid() == false)
             if (action != null)
                 action("");
@@ -673,8 +672,8 @@ public class PPPUNITY2CPP : SingletonBase<PPPUNITY2CPP> {
     public bool isMWInstall() {
 
         Dictionary<string, string> dic = new Dictionary<string, string>();
-        dic[UNITY2CPP_TYPE_KEY] = 27.ToString();
-        if (SingletonBase<PPPUNITY2CPP>.Instance.sendMessage(dic) == "0") {
+        dic[UNITY2CPP_TYPE_KEY] = ((int)UNITY2CPP_TYPE.UNITY2CPP_TYPE_MW_IS_APP_INSTALLED).ToString();
+        if (Instance.sendMessage(dic) == "0") {
             return false;
         }
         return true;
@@ -687,7 +686,7 @@ public class PPPUNITY2CPP : SingletonBase<PPPUNITY2CPP> {
     public void quit() {
         if (ZENDENIA.isIPhone()) {
             Dictionary<string, string> dic = new Dictionary<string, string>();
-            dic[UNITY2CPP_TYPE_KEY] = 28.ToString();
+            dic[UNITY2CPP_TYPE_KEY] = ((int)UNITY2CPP_TYPE.UNITY2CPP_TYPE_QUIT).ToString();
             sendMessage(dic);
         }
         else {
@@ -719,7 +718,7 @@ public class PPPUNITY2CPP : SingletonBase<PPPUNITY2CPP> {
         if (ZENDENIA.isAndroid()||
             ZENDENIA.isIPhone()) {
             Dictionary<string, string> dic = new Dictionary<string, string>();
-            dic[UNITY2CPP_TYPE_KEY] = 30.ToString();
+            dic[UNITY2CPP_TYPE_KEY] = ((int)UNITY2CPP_TYPE.UNITY2CPP_TYPE_IS_GPS_OPEN).ToString();
             string strResult = sendMessage(dic);
             // Only the exact reply "1" counts as on. Platforms other than iPhone and Android
             // always report true.

@@ -243,7 +243,7 @@ public class UIRootMain : UIRootBase
         {
             if (isOn)
             {
-                DialogMgr.instance.PushDialogImmediately("Prefabs2D/VideoDialog", "yanxivideo",false, Screen.width, Screen.height); ;
+                DialogMgr.instance.PushDialogImmediately("Prefabs2D/VideoDialog", "yanxivideo",false, Screen.width, Screen.height);
             }
         });
         togNengHao.onValueChanged.AddListener((isOn) => {
@@ -471,7 +471,7 @@ public class UIRootMain : UIRootBase
 
         //时间更新
         ZENDENIA.DelayLoop(uint.MaxValue, 60f, (index) => {
-            txtTime.text = System.DateTime.Now.ToShortTimeString().ToString();
+            txtTime.text = System.DateTime.Now.ToShortTimeString();
         });
         MonitorGridVideo.gameObject.SetActive(false);//刚进入时隐藏
 
@@ -496,7 +496,7 @@ public class UIRootMain : UIRootBase
 
         // Register the switches after the address lists are built, because updates come back
         // through onUpdateKaiGuanInfo.
-        SingletonBase<ZhiNengKaiGuan>.Instance.initZhiNengKaiGuan(objAllKaiGuan, onUpdateKaiGuanInfo);
+        ZhiNengKaiGuan.Instance.initZhiNengKaiGuan(objAllKaiGuan, onUpdateKaiGuanInfo);
 
         if (ZENDENIAGameConfig.isDemo)
         {
@@ -533,7 +533,7 @@ public class UIRootMain : UIRootBase
         ShiTangZongDianLiang = 0;
         //全局字典：总用电量服务
 
-        foreach (var item in SingletonBase<ZhiNengKaiGuan>.Instance.dicAddress_KaiGuanInfo)
+        foreach (var item in ZhiNengKaiGuan.Instance.dicAddress_KaiGuanInfo)
         {
             uint dianLiang = LocalSaveKaiGuanData.Instance.getDianLiangTotay(item.Key, item.Value.dwZongDianLiang);
             // Address bands: 1 to 6 综合楼, 7 to 10 教学楼, 11 to 14 食堂. Addresses above 14 count only
@@ -552,7 +552,7 @@ public class UIRootMain : UIRootBase
         objJiaoxue.transform.Find("txtDayYongdian").GetComponent<TextMesh>().text = (JiaoXueLouZongDianLiang / 10f).ToString();
         objShitang.transform.Find("txtDayYongdian").GetComponent<TextMesh>().text = (ShiTangZongDianLiang / 10f).ToString();
         // Offline count assumes 14 switches in all; every dictionary entry counts as online.
-        txtZongDianLiang.text = "今日总用电量      " + (uiZongDianLiang / 10f).ToString() + "      度\n在线设备: " + SingletonBase<ZhiNengKaiGuan>.Instance.dicAddress_KaiGuanInfo.Count.ToString() + "  离线设备: " + (14 - SingletonBase<ZhiNengKaiGuan>.Instance.dicAddress_KaiGuanInfo.Count).ToString();
+        txtZongDianLiang.text = "今日总用电量      " + (uiZongDianLiang / 10f).ToString() + "      度\n在线设备: " + ZhiNengKaiGuan.Instance.dicAddress_KaiGuanInfo.Count.ToString() + "  离线设备: " + (14 - ZhiNengKaiGuan.Instance.dicAddress_KaiGuanInfo.Count).ToString();
         dianPaiMing.updateValue();
     }
 

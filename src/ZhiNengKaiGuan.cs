@@ -323,7 +323,7 @@ public class ZhiNengKaiGuan : SingletonBase<ZhiNengKaiGuan>
 			// Remembered until the reply arrives so Recv can map the reply's bus address back to
 			// an ID; this holds only because Update keeps one request in flight.
 			arrBDa[1] = bSendDTUAddress;
-			arrBDa[2] = 0x17;
+			arrBDa[2] = XIN_DAO;
 			if (sp == null || !sp.IsOpen)
 			{
 				InitSerialPort();

@@ -126,11 +126,9 @@ namespace Assets.Scripts.Common.Android
 
 		public override void authorize (string app_id, string secret, Action<string> callback)
 		{
-			var tmp = UNITY2CPP_TYPE.UNITY2CPP_TYPE_WX_LOGIN;
-
 			// The callback is stored before the native call so the login result can find it; a
 			// second authorize overwrites the first callback.
-			SingletonBase<PPPUNITY2CPP>.Instance._dicAction[tmp] = callback;
+			PPPUNITY2CPP.Instance._dicAction[UNITY2CPP_TYPE.UNITY2CPP_TYPE_WX_LOGIN] = callback;
 
 			Debug.Log ("androidSDK ===>>> authorize:" + app_id);
 
