@@ -104,9 +104,8 @@ public class DialogKaiGuan : UIDialogBase
             // send targets use this form.
             string strAddress = ZENDENIA.getHexStringWithArrByte(new byte[] { bAddress }, "");
 
-            ItemKaiGuanData itemDataCeng = null;
             GameObject objItem = ZENDENIAPool.Create("Prefabs/ItemKaiGuanData", layDianBiaoData.transform, true);
-            itemDataCeng = objItem.GetComponent<ItemKaiGuanData>();
+            ItemKaiGuanData itemDataCeng = objItem.GetComponent<ItemKaiGuanData>();
             if (itemDataCeng == null)
             {
                 itemDataCeng = PPPUIBase.addScript(objItem, "ItemKaiGuanData") as ItemKaiGuanData;

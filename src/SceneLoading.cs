@@ -30,7 +30,6 @@ public class SceneLoading : UIRootBase
     public static List<string> listLastSceneName = new List<string>();
     public static void OpenScene(string name)
     {
-        SceneManager.GetActiveScene();
         if (SceneManager.GetActiveScene().name.Equals(name))
             return;
 
@@ -46,7 +45,6 @@ public class SceneLoading : UIRootBase
                 listLastSceneName.Add(strCurrentSceneName);
             else
             {
-                SceneManager.GetActiveScene();
                 listLastSceneName.Add(SceneManager.GetActiveScene().name);
             }
             strCurrentSceneName = name;
@@ -59,7 +57,6 @@ public class SceneLoading : UIRootBase
             if (listLastSceneName.Count > 0)
                 listLastSceneName.RemoveAt(listLastSceneName.Count - 1);
 
-            SceneManager.GetActiveScene();
             strCurrentSceneName = SceneManager.GetActiveScene().name;
         }
     }
@@ -74,7 +71,6 @@ public class SceneLoading : UIRootBase
     public static Dictionary<string, string> dicSceneName_AssetBundleUrl = new Dictionary<string, string>();
     public static void loadSceneLoading()
     {
-        SceneManager.GetActiveScene();
         if (SceneManager.GetActiveScene().name.Equals("SceneLoading") &&
             instance != null)
         {
@@ -163,7 +159,6 @@ public class SceneLoading : UIRootBase
             if (listLastSceneName.Count > 0)
                 listLastSceneName.RemoveAt(listLastSceneName.Count - 1);
 
-            SceneManager.GetActiveScene();
             strCurrentSceneName = SceneManager.GetActiveScene().name;
         }
     }

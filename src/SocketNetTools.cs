@@ -272,7 +272,6 @@ public class SocketNetTools : SingletonBase<SocketNetTools>
                     return;
                 }
 
-                ZENDENIA.isGameAddr(strUrl);
                 Action sendMethod = () =>
                 {
                     if (client == null)
@@ -290,7 +289,7 @@ public class SocketNetTools : SingletonBase<SocketNetTools>
                             //数据长度，以机制头大小
                             pHead->TCPInfo.wPacketSize = (ushort)(sizeof(ZENDENIA.TCP_Head) + dataSend.Length);
 
-                            pHead->TCPInfo.cbDataKind = (byte)ZENDENIA.DK_ENCRYPT;//加密    
+                            pHead->TCPInfo.cbDataKind = ZENDENIA.DK_ENCRYPT;//加密    
 
                             //命令
                             pHead->CommandInfo.wMainCmdID = cmdSend.wMainCmdID;

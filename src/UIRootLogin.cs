@@ -26,7 +26,7 @@ public class UIRootLogin : UIRootBase
             var ps = Process.GetProcessesByName("osk");
             if (ps.Length > 0)
             {
-                foreach (var item in ps.Cast<Process>())
+                foreach (var item in ps)
                 {
                     if (!item.HasExited)
                         item.Kill();
@@ -86,10 +86,9 @@ public class UIRootLogin : UIRootBase
                 trigger2 = inputPassword.gameObject.AddComponent<EventTrigger>();
             }
 
-            UnityEngine.Events.UnityAction<BaseEventData> clickInput = new UnityEngine.Events.UnityAction<BaseEventData>(OnClickInput);
             EventTrigger.Entry entry2 = new EventTrigger.Entry();
             entry2.eventID = EventTriggerType.PointerClick;
-            entry2.callback.AddListener(clickInput);
+            entry2.callback.AddListener(OnClickInput);
             trigger.triggers.Add(entry2);
             trigger2.triggers.Add(entry2);
 
@@ -124,7 +123,7 @@ public class UIRootLogin : UIRootBase
         var ps = Process.GetProcessesByName("osk");
         if (ps.Length > 0)
         {
-            foreach (var item in ps.Cast<Process>())
+            foreach (var item in ps)
             {
                 if (item.HasExited)
                     Process.Start("osk.exe")?.Dispose();

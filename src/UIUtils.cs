@@ -64,7 +64,7 @@ public class UIUtils
     public static GameObject AddChild(GameObject parent, GameObject prefab)
     {
         // With a null parent, the clone stays at the root with the prefab's own transform values.
-        GameObject go = GameObject.Instantiate(prefab) as GameObject;
+        GameObject go = GameObject.Instantiate(prefab);
 
         if (go != null && parent != null)
         {
@@ -98,7 +98,7 @@ public class UIUtils
         }
 
 
-        GameObject go = GameObject.Instantiate(res) as GameObject;
+        GameObject go = GameObject.Instantiate(res);
         if (go != null && parent != null)
         {
             Transform t = go.transform;

@@ -115,14 +115,6 @@ public static class ZENDENIA
     {
         return "main:" + wMainCmdID + ",sub:" + wSubCmdID;
     }
-
-    /// <summary>
-    /// 是否是长连接(ws)地址
-    /// </summary>
-    public static bool isGameAddr(string url)
-    {
-        return url != null && (url.StartsWith("ws://") || url.StartsWith("wss://"));
-    }
     #endregion
 
     #region 内存

@@ -60,7 +60,7 @@ public class ZENDENIAPool
                     {
                         return null;
                     }
-                    objClone = GameObject.Instantiate(objPrefab) as GameObject;
+                    objClone = GameObject.Instantiate(objPrefab);
                     if (objClone == null)
                     {
                         return null;
@@ -75,7 +75,7 @@ public class ZENDENIAPool
                 {
                     return null;
                 }
-                objClone = GameObject.Instantiate(objPrefab) as GameObject;
+                objClone = GameObject.Instantiate(objPrefab);
                 if (objClone == null)
                 {
                     return null;
@@ -142,7 +142,7 @@ public class ZENDENIAPool
         {
             return null;
         }
-        objClone = GameObject.Instantiate(objPrefab) as GameObject;
+        objClone = GameObject.Instantiate(objPrefab);
         if (objClone == null)
         {
             return null;
@@ -197,7 +197,7 @@ public class ZENDENIAPool
                     {
                         return null;
                     }
-                    objClone = GameObject.Instantiate(objPrefab) as GameObject;
+                    objClone = GameObject.Instantiate(objPrefab);
                     _dicGameObject_PrefabPath[objClone] = strImagePath;
 	            }
             }
@@ -210,7 +210,7 @@ public class ZENDENIAPool
                 }
                 // The template stays under the cache parent and is never handed out; only clones
                 // are.
-                objClone = GameObject.Instantiate(objPrefab) as GameObject;
+                objClone = GameObject.Instantiate(objPrefab);
                 objPrefab.transform.SetParent(getCacheParent());
 
                 List<Transform> listTransforms = new List<Transform>();
@@ -250,11 +250,11 @@ public class ZENDENIAPool
 			objClone.transform.localRotation = Quaternion.identity;
 			objClone.transform.localPosition = Vector3.zero;
 
-            Image iii = objClone.GetComponent<Image>();
+            Image image = objClone.GetComponent<Image>();
 
-            if (iii != null)
+            if (image != null)
             {
-                iii.SetNativeSize();
+                image.SetNativeSize();
             }
         }
         else
@@ -550,7 +550,7 @@ public class ZENDENIAPool
                     {
                         return null;
                     }
-                    objClone = GameObject.Instantiate(objPrefab) as GameObject;
+                    objClone = GameObject.Instantiate(objPrefab);
                     _dicGameObject_PrefabPath[objClone] = strName;
                 }
             }
@@ -578,7 +578,7 @@ public class ZENDENIAPool
                 // are.
                 _dicPrefabPath_PrefabObj[strName] = objGameObject;
                 objGameObject.name = strName;
-                objClone = GameObject.Instantiate(objGameObject) as GameObject;
+                objClone = GameObject.Instantiate(objGameObject);
                 objGameObject.transform.SetParent(getCacheParent());
 
                 List<Transform> listTransforms = new List<Transform>();

@@ -85,7 +85,7 @@ public class ZhiNengKaiGuan : SingletonBase<ZhiNengKaiGuan>
 	/// <returns></returns>
 	public byte getAddressWithID(byte bID, out byte bDTUAddress)
 	{
-		var bAddress = (byte)0;
+		byte bAddress = 0;
 		if (bID <= 6)
 		{
 			bDTUAddress = 1;
@@ -192,7 +192,7 @@ public class ZhiNengKaiGuan : SingletonBase<ZhiNengKaiGuan>
 				{
 					return bCanDequeue;
 				}
-				recvLen += sp.Read(recvBuf, (int)recvLen, (int)(REC_LEN_MAX - recvLen));
+				recvLen += sp.Read(recvBuf, recvLen, REC_LEN_MAX - recvLen);
 				sp.DiscardInBuffer();
 
 				// A full buffer is treated as corrupt; the port is closed and send reopens it.
@@ -212,7 +212,7 @@ public class ZhiNengKaiGuan : SingletonBase<ZhiNengKaiGuan>
 				// echoes 8 bytes; any other code is taken as a 5-byte exception reply.
 				if (recvBuf[1] == 0x03)//读
 				{
-					lenData = (int)(3 + recvBuf[2] + 2);
+					lenData = 3 + recvBuf[2] + 2;
 				}
 				else if (recvBuf[1] == 0x06)
 				{
@@ -428,8 +428,8 @@ public class ZhiNengKaiGuan : SingletonBase<ZhiNengKaiGuan>
 		if (listeners.ContainsKey(type))
 		{
 			// Removing first keeps the same handler from being registered twice.
-			listeners[type] = (Action<byte[]>)Delegate.Remove(listeners[type], handler);
-			listeners[type] = (Action<byte[]>)Delegate.Combine(listeners[type], handler);
+			listeners[type] -= handler;
+			listeners[type] += handler;
 		}
 		else
 		{
@@ -445,7 +445,7 @@ public class ZhiNengKaiGuan : SingletonBase<ZhiNengKaiGuan>
 		}
 		if (listeners.ContainsKey(type))
 		{
-			listeners[type] = (Action<byte[]>)Delegate.Remove(listeners[type], handler);
+			listeners[type] -= handler;
 		}
 	}
 
@@ -480,7 +480,7 @@ public class ZhiNengKaiGuan : SingletonBase<ZhiNengKaiGuan>
 		for (int i = 0; i < arrObjKaiGuan.Length; i++)
 		{
 			// Object i is polled as ID i + 1, so IDs start at 1.
-			var bAddress = (byte)((i + 1));
+			var bAddress = (byte)(i + 1);
 			var strAddress = ZENDENIA.getHexStringWithArrByte(new byte[] { bAddress });
 			var obj = arrObjKaiGuan[i];
 			Instance.AddEventListener(strAddress + RW_READ, (byte[] arrBData) =>
@@ -700,7 +700,7 @@ public class LocalSaveKaiGuanData
 					var timeNow = System.DateTime.Now;
 					for (byte i = 1; i <= 14; i++)
 					{
-						var dwDianLiang = (uint)0;
+						uint dwDianLiang = 0;
 						var list = new List<KAI_GUAN_HISTORY_DATA>();
 						for (int j = 1; j <= 365; j++)
 						{
@@ -789,7 +789,7 @@ public class LocalSaveKaiGuanData
 	/// <returns></returns>
 	public uint getHistoryDianLiangByDay(byte bAddress, DateTime time)
 	{
-		var dwResult = (uint)0;
+		uint dwResult = 0;
 
 		if (saveData.dicStrAddress_listHistoryData.ContainsKey(bAddress.ToString()))
 		{
@@ -822,7 +822,7 @@ public class LocalSaveKaiGuanData
 	/// <returns></returns>
 	public uint getHistoryDianLiangByMonth(byte bAddress, DateTime time)
 	{
-		var dwResult = (uint)0;
+		uint dwResult = 0;
 
 		if (saveData.dicStrAddress_listHistoryData.ContainsKey(bAddress.ToString()))
 		{
@@ -883,7 +883,7 @@ public class LocalSaveKaiGuanData
 	/// <returns></returns>
 	public uint getAverageDay(byte bAddress = 0)
     {
-		var dwResult = (uint)0;
+		uint dwResult = 0;
 
 		if (bAddress == 0)
 		{
@@ -924,7 +924,7 @@ public class LocalSaveKaiGuanData
 	/// <returns></returns>
 	public uint getAverageMonth(byte bAddress = 0)
 	{
-		var dwResult = (uint)0;
+		uint dwResult = 0;
 
 		if (bAddress == 0)
 		{
