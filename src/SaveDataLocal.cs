@@ -12,25 +12,25 @@ public class SaveDataLocal
             if (_instance == null)
             {
                 _instance = new SaveDataLocal();
-                string text = _instance.strSavePath;
+                string strPath = _instance.strSavePath;
                 try
                 {
-                    if (File.Exists(text))
+                    if (File.Exists(strPath))
                     {
-                        string text2 = File.ReadAllText(text);
-                        if (!string.IsNullOrEmpty(text2))
+                        string str = File.ReadAllText(strPath);
+                        if (!string.IsNullOrEmpty(str))
                         {
-                            _instance.saveData = JsonMapper.ToObject<SAVE_DATA_LOCAL>(text2);
+                            _instance.saveData = JsonMapper.ToObject<SAVE_DATA_LOCAL>(str);
                         }
                     }
                     else
                     {
-                        File.Create(text).Dispose();
+                        File.Create(strPath).Dispose();
                     }
                 }
-                catch (Exception show)
+                catch (Exception e)
                 {
-                    ZENDENIA.zendeniaShow(true, show);
+                    ZENDENIA.zendeniaShow(true, e);
                 }
             }
             return _instance;

@@ -9,14 +9,14 @@ public class ZENDENIA_CLASS_BASE {
         MemoryStream memoryStream = new MemoryStream(data);
         BinaryReader binaryReader = new BinaryReader(memoryStream);
         memoryStream.Position = 0;
-        foreach (FieldInfo fieldInfo in base.GetType().GetFields())
+        foreach (FieldInfo fieldInfo in GetType().GetFields())
         {
             if (!fieldInfo.Name.Contains("_____IGNORE"))
             {
-                long num = (long)data.Length - memoryStream.Position;
+                long lRemain = data.Length - memoryStream.Position;
                 if (fieldInfo.FieldType == typeof(byte))
                 {
-                    if (num < 1L)
+                    if (lRemain < 1)
                     {
                         ZENDENIA.zendeniaShow(true, null);
                         break;
@@ -25,7 +25,7 @@ public class ZENDENIA_CLASS_BASE {
                 }
                 else if (fieldInfo.FieldType == typeof(bool))
                 {
-                    if (num < 1L)
+                    if (lRemain < 1)
                     {
                         ZENDENIA.zendeniaShow(true, null);
                         break;
@@ -34,7 +34,7 @@ public class ZENDENIA_CLASS_BASE {
                 }
                 else if (fieldInfo.FieldType == typeof(ushort))
                 {
-                    if (num < 2L)
+                    if (lRemain < 2)
                     {
                         ZENDENIA.zendeniaShow(true, null);
                         break;
@@ -43,7 +43,7 @@ public class ZENDENIA_CLASS_BASE {
                 }
                 else if (fieldInfo.FieldType == typeof(int))
                 {
-                    if (num < 4L)
+                    if (lRemain < 4)
                     {
                         ZENDENIA.zendeniaShow(true, null);
                         break;
@@ -52,7 +52,7 @@ public class ZENDENIA_CLASS_BASE {
                 }
                 else if (fieldInfo.FieldType == typeof(uint))
                 {
-                    if (num < 4L)
+                    if (lRemain < 4)
                     {
                         ZENDENIA.zendeniaShow(true, null);
                         break;
@@ -61,7 +61,7 @@ public class ZENDENIA_CLASS_BASE {
                 }
                 else if (fieldInfo.FieldType == typeof(long))
                 {
-                    if (num < 8L)
+                    if (lRemain < 8)
                     {
                         ZENDENIA.zendeniaShow(true, null);
                         break;
@@ -70,7 +70,7 @@ public class ZENDENIA_CLASS_BASE {
                 }
                 else if (fieldInfo.FieldType == typeof(float))
                 {
-                    if (num < 4L)
+                    if (lRemain < 4)
                     {
                         ZENDENIA.zendeniaShow(true, null);
                         break;
@@ -80,34 +80,32 @@ public class ZENDENIA_CLASS_BASE {
                 else if (fieldInfo.FieldType == typeof(string))
                 {
                     string name = fieldInfo.Name;
-                    string[] array = name.Split(new string[] { "_____" }, StringSplitOptions.None);
-                    if (array.Length != 2)
+                    string[] arrName = name.Split(new string[] { "_____" }, StringSplitOptions.None);
+                    if (arrName.Length != 2)
                     {
                         ZENDENIA.zendeniaShow(true, null);
                         break;
                     }
-                    int num2 = ZENDENIA.parseInt(array[1]);
+                    int iLen = ZENDENIA.parseInt(arrName[1]);
                     bool isGbk = name.StartsWith("GBK");
-                    if (num <= (long)num2)
+                    if (lRemain <= iLen)
                     {
-                        string stringWithByte = ZENDENIA.getStringWithByte(ZENDENIA.readerReadBytes(binaryReader, (int)num), isGbk);
-                        fieldInfo.SetValue(this, stringWithByte);
+                        fieldInfo.SetValue(this, ZENDENIA.getStringWithByte(ZENDENIA.readerReadBytes(binaryReader, (int)lRemain), isGbk));
                         break;
                     }
-                    string stringWithByte2 = ZENDENIA.getStringWithByte(ZENDENIA.readerReadBytes(binaryReader, num2), isGbk);
-                    fieldInfo.SetValue(this, stringWithByte2);
+                    fieldInfo.SetValue(this, ZENDENIA.getStringWithByte(ZENDENIA.readerReadBytes(binaryReader, iLen), isGbk));
                 }
                 else if (fieldInfo.FieldType.BaseType == typeof(Array))
                 {
-                    int num3 = 0;
+                    int iLength = 0;
                     Type typeOne = null;
-                    Array arr = this.getArr(fieldInfo.FieldType, fieldInfo.Name, ref num3, ref typeOne);
+                    Array arr = getArr(fieldInfo.FieldType, fieldInfo.Name, ref iLength, ref typeOne);
                     if (arr == null || arr.Length <= 0)
                     {
                         ZENDENIA.zendeniaShow(true, null);
                         break;
                     }
-                    if ((long)num3 > num)
+                    if (iLength > lRemain)
                     {
                         ZENDENIA.zendeniaShow(true, null);
                         break;
@@ -118,9 +116,9 @@ public class ZENDENIA_CLASS_BASE {
                         {
                             for (int i = 0; i < arr.Length; i++)
                             {
-                                ZENDENIA_CLASS_BASE zendenia_CLASS_BASE = Activator.CreateInstance(typeOne) as ZENDENIA_CLASS_BASE;
-                                zendenia_CLASS_BASE.init(ZENDENIA.readerReadBytes(binaryReader, zendenia_CLASS_BASE.getSize()), isGaoWeiZaiQian);
-                                arr.SetValue(zendenia_CLASS_BASE, i);
+                                ZENDENIA_CLASS_BASE classBase = Activator.CreateInstance(typeOne) as ZENDENIA_CLASS_BASE;
+                                classBase.init(ZENDENIA.readerReadBytes(binaryReader, classBase.getSize()), isGaoWeiZaiQian);
+                                arr.SetValue(classBase, i);
                             }
                         }
                         else if (arr.Rank == 2)
@@ -129,9 +127,9 @@ public class ZENDENIA_CLASS_BASE {
                             {
                                 for (int k = 0; k < arr.GetLength(1); k++)
                                 {
-                                    ZENDENIA_CLASS_BASE zendenia_CLASS_BASE2 = Activator.CreateInstance(typeOne) as ZENDENIA_CLASS_BASE;
-                                    zendenia_CLASS_BASE2.init(ZENDENIA.readerReadBytes(binaryReader, zendenia_CLASS_BASE2.getSize()), isGaoWeiZaiQian);
-                                    arr.SetValue(zendenia_CLASS_BASE2, j, k);
+                                    ZENDENIA_CLASS_BASE classBase = Activator.CreateInstance(typeOne) as ZENDENIA_CLASS_BASE;
+                                    classBase.init(ZENDENIA.readerReadBytes(binaryReader, classBase.getSize()), isGaoWeiZaiQian);
+                                    arr.SetValue(classBase, j, k);
                                 }
                             }
                         }
@@ -142,12 +140,12 @@ public class ZENDENIA_CLASS_BASE {
                     }
                     else
                     {
-                        byte[] array2 = ZENDENIA.readerReadBytes(binaryReader, num3);
+                        byte[] arrBData = ZENDENIA.readerReadBytes(binaryReader, iLength);
                         GCHandle handleArr = GCHandle.Alloc(arr, GCHandleType.Pinned);
-                        GCHandle handleBytes = GCHandle.Alloc(array2, GCHandleType.Pinned);
+                        GCHandle handleBytes = GCHandle.Alloc(arrBData, GCHandleType.Pinned);
                         IntPtr destination = Marshal.UnsafeAddrOfPinnedArrayElement(arr, 0);
-                        IntPtr source = Marshal.UnsafeAddrOfPinnedArrayElement<byte>(array2, 0);
-                        ZENDENIA.memcpy(destination, source, num3);
+                        IntPtr source = Marshal.UnsafeAddrOfPinnedArrayElement<byte>(arrBData, 0);
+                        ZENDENIA.memcpy(destination, source, iLength);
                         handleBytes.Free();
                         handleArr.Free();
                     }
@@ -155,7 +153,7 @@ public class ZENDENIA_CLASS_BASE {
                 }
                 else if (fieldInfo.FieldType == typeof(sbyte))
                 {
-                    if (num < 1L)
+                    if (lRemain < 1)
                     {
                         ZENDENIA.zendeniaShow(true, null);
                         break;
@@ -164,7 +162,7 @@ public class ZENDENIA_CLASS_BASE {
                 }
                 else if (fieldInfo.FieldType == typeof(double))
                 {
-                    if (num < 8L)
+                    if (lRemain < 8)
                     {
                         ZENDENIA.zendeniaShow(true, null);
                         break;
@@ -173,19 +171,19 @@ public class ZENDENIA_CLASS_BASE {
                 }
                 else
                 {
-                    if (!(fieldInfo.FieldType.BaseType == typeof(ZENDENIA_CLASS_BASE)))
+                    if (fieldInfo.FieldType.BaseType != typeof(ZENDENIA_CLASS_BASE))
                     {
                         ZENDENIA.zendeniaShow(true, null);
                         break;
                     }
-                    ZENDENIA_CLASS_BASE zendenia_CLASS_BASE3 = Activator.CreateInstance(fieldInfo.FieldType) as ZENDENIA_CLASS_BASE;
-                    int size = zendenia_CLASS_BASE3.getSize();
+                    ZENDENIA_CLASS_BASE classBase = Activator.CreateInstance(fieldInfo.FieldType) as ZENDENIA_CLASS_BASE;
+                    int size = classBase.getSize();
                     if (size > 0)
                     {
-                        byte[] data2 = ZENDENIA.readerReadBytes(binaryReader, size);
-                        zendenia_CLASS_BASE3.init(data2, isGaoWeiZaiQian);
+                        byte[] arrBData = ZENDENIA.readerReadBytes(binaryReader, size);
+                        classBase.init(arrBData, isGaoWeiZaiQian);
                     }
-                    fieldInfo.SetValue(this, zendenia_CLASS_BASE3);
+                    fieldInfo.SetValue(this, classBase);
                 }
             }
         }
@@ -196,13 +194,10 @@ public class ZENDENIA_CLASS_BASE {
     private Type getTypeOneFromArr(Type typeArr)
     {
         Type result = null;
-        string[] array = typeArr.FullName.Split(new char[]
+        string[] arrName = typeArr.FullName.Split('[');
+        if (arrName.Length == 2)
         {
-            '['
-        });
-        if (array.Length == 2)
-        {
-            result = Type.GetType(array[0]);
+            result = Type.GetType(arrName[0]);
         }
         return result;
     }
@@ -214,18 +209,15 @@ public class ZENDENIA_CLASS_BASE {
         {
             return result;
         }
-        string[] array = strName.Split(new string[] { "_____" }, StringSplitOptions.None);
-        if (array.Length != 2)
+        string[] arrName = strName.Split(new string[] { "_____" }, StringSplitOptions.None);
+        if (arrName.Length != 2)
         {
             return result;
         }
-        string[] array2 = array[1].Split(new char[]
+        string[] arrSize = arrName[1].Split('_');
+        if (arrSize.Length == 1)
         {
-            '_'
-        });
-        if (array2.Length == 1)
-        {
-            length = ZENDENIA.parseInt(array2[0]);
+            length = ZENDENIA.parseInt(arrSize[0]);
             if (typeArr == typeof(byte[]))
             {
                 result = new byte[length];
@@ -268,124 +260,117 @@ public class ZENDENIA_CLASS_BASE {
             }
             else
             {
-                typeOne = this.getTypeOneFromArr(typeArr);
+                typeOne = getTypeOneFromArr(typeArr);
                 if (typeOne != null && typeOne.BaseType == typeof(ZENDENIA_CLASS_BASE))
                 {
-                    result = Array.CreateInstance(typeOne, new int[]
-                    {
-                        length
-                    });
-                    ZENDENIA_CLASS_BASE zendenia_CLASS_BASE = Activator.CreateInstance(typeOne) as ZENDENIA_CLASS_BASE;
-                    length = zendenia_CLASS_BASE.getSize() * length;
+                    result = Array.CreateInstance(typeOne, length);
+                    ZENDENIA_CLASS_BASE classBase = Activator.CreateInstance(typeOne) as ZENDENIA_CLASS_BASE;
+                    length = classBase.getSize() * length;
                 }
             }
         }
-        else if (array2.Length == 2)
+        else if (arrSize.Length == 2)
         {
-            int num = ZENDENIA.parseInt(array2[0]);
-            int num2 = ZENDENIA.parseInt(array2[1]);
+            int iLen0 = ZENDENIA.parseInt(arrSize[0]);
+            int iLen1 = ZENDENIA.parseInt(arrSize[1]);
             if (typeArr == typeof(byte[,]))
             {
-                result = new byte[num, num2];
-                length = num * num2;
+                result = new byte[iLen0, iLen1];
+                length = iLen0 * iLen1;
                 typeOne = typeof(byte);
             }
             else if (typeArr == typeof(bool[,]))
             {
-                result = new bool[num, num2];
-                length = num * num2;
+                result = new bool[iLen0, iLen1];
+                length = iLen0 * iLen1;
                 typeOne = typeof(bool);
             }
             else if (typeArr == typeof(ushort[,]))
             {
-                result = new ushort[num, num2];
-                length = num * num2 * 2;
+                result = new ushort[iLen0, iLen1];
+                length = iLen0 * iLen1 * 2;
                 typeOne = typeof(ushort);
             }
             else if (typeArr == typeof(uint[,]))
             {
-                result = new uint[num, num2];
-                length = num * num2 * 4;
+                result = new uint[iLen0, iLen1];
+                length = iLen0 * iLen1 * 4;
                 typeOne = typeof(uint);
             }
             else if (typeArr == typeof(int[,]))
             {
-                result = new int[num, num2];
-                length = num * num2 * 4;
+                result = new int[iLen0, iLen1];
+                length = iLen0 * iLen1 * 4;
                 typeOne = typeof(int);
             }
             else if (typeArr == typeof(long[,]))
             {
-                result = new long[num, num2];
-                length = num * num2 * 8;
+                result = new long[iLen0, iLen1];
+                length = iLen0 * iLen1 * 8;
                 typeOne = typeof(long);
             }
             else if (typeArr == typeof(float[,]))
             {
-                result = new float[num, num2];
-                length = num * num2 * 4;
+                result = new float[iLen0, iLen1];
+                length = iLen0 * iLen1 * 4;
                 typeOne = typeof(float);
             }
             else
             {
-                typeOne = this.getTypeOneFromArr(typeArr);
+                typeOne = getTypeOneFromArr(typeArr);
                 if (typeOne != null && typeOne.BaseType == typeof(ZENDENIA_CLASS_BASE))
                 {
-                    result = Array.CreateInstance(typeOne, new int[]
-                    {
-                        num,
-                        num2
-                    });
-                    ZENDENIA_CLASS_BASE zendenia_CLASS_BASE2 = Activator.CreateInstance(typeOne) as ZENDENIA_CLASS_BASE;
-                    length = zendenia_CLASS_BASE2.getSize() * num * num2;
+                    result = Array.CreateInstance(typeOne, iLen0, iLen1);
+                    ZENDENIA_CLASS_BASE classBase = Activator.CreateInstance(typeOne) as ZENDENIA_CLASS_BASE;
+                    length = classBase.getSize() * iLen0 * iLen1;
                 }
             }
         }
-        else if (array2.Length == 3)
+        else if (arrSize.Length == 3)
         {
-            int num3 = ZENDENIA.parseInt(array2[0]);
-            int num4 = ZENDENIA.parseInt(array2[1]);
-            int num5 = ZENDENIA.parseInt(array2[2]);
+            int iLen0 = ZENDENIA.parseInt(arrSize[0]);
+            int iLen1 = ZENDENIA.parseInt(arrSize[1]);
+            int iLen2 = ZENDENIA.parseInt(arrSize[2]);
             if (typeArr == typeof(byte[,,]))
             {
-                result = new byte[num3, num4, num5];
-                length = num3 * num4 * num5;
+                result = new byte[iLen0, iLen1, iLen2];
+                length = iLen0 * iLen1 * iLen2;
                 typeOne = typeof(byte);
             }
             else if (typeArr == typeof(bool[,,]))
             {
-                result = new bool[num3, num4, num5];
-                length = num3 * num4 * num5;
+                result = new bool[iLen0, iLen1, iLen2];
+                length = iLen0 * iLen1 * iLen2;
                 typeOne = typeof(bool);
             }
             else if (typeArr == typeof(ushort[,,]))
             {
-                result = new ushort[num3, num4, num5];
-                length = num3 * num4 * num5 * 2;
+                result = new ushort[iLen0, iLen1, iLen2];
+                length = iLen0 * iLen1 * iLen2 * 2;
                 typeOne = typeof(ushort);
             }
             else if (typeArr == typeof(uint[,,]))
             {
-                result = new uint[num3, num4, num5];
-                length = num3 * num4 * num5 * 4;
+                result = new uint[iLen0, iLen1, iLen2];
+                length = iLen0 * iLen1 * iLen2 * 4;
                 typeOne = typeof(uint);
             }
             else if (typeArr == typeof(int[,,]))
             {
-                result = new int[num3, num4, num5];
-                length = num3 * num4 * num5 * 4;
+                result = new int[iLen0, iLen1, iLen2];
+                length = iLen0 * iLen1 * iLen2 * 4;
                 typeOne = typeof(int);
             }
             else if (typeArr == typeof(long[,,]))
             {
-                result = new long[num3, num4, num5];
-                length = num3 * num4 * num5 * 8;
+                result = new long[iLen0, iLen1, iLen2];
+                length = iLen0 * iLen1 * iLen2 * 8;
                 typeOne = typeof(long);
             }
             else if (typeArr == typeof(float[,,]))
             {
-                result = new float[num3, num4, num5];
-                length = num3 * num4 * num5 * 4;
+                result = new float[iLen0, iLen1, iLen2];
+                length = iLen0 * iLen1 * iLen2 * 4;
                 typeOne = typeof(float);
             }
             else
@@ -398,16 +383,16 @@ public class ZENDENIA_CLASS_BASE {
 
     public byte[] getBytes(bool isGaoWeiZaiQian = false)
     {
-        int size = this.getSize();
+        int size = getSize();
         if (size == 0)
         {
             return new byte[0];
         }
-        byte[] array = new byte[size];
-        MemoryStream memoryStream = new MemoryStream(array);
+        byte[] arrBResult = new byte[size];
+        MemoryStream memoryStream = new MemoryStream(arrBResult);
         BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
         memoryStream.Position = 0;
-        foreach (FieldInfo fieldInfo in base.GetType().GetFields())
+        foreach (FieldInfo fieldInfo in GetType().GetFields())
         {
             if (!fieldInfo.Name.Contains("_____IGNORE"))
             {
@@ -421,11 +406,11 @@ public class ZENDENIA_CLASS_BASE {
                 }
                 else if (fieldInfo.FieldType == typeof(ushort))
                 {
-                    ushort num = (ushort)fieldInfo.GetValue(this);
+                    ushort wValue = (ushort)fieldInfo.GetValue(this);
                     if (isGaoWeiZaiQian)
                     {
-                        binaryWriter.Write((byte)(num >> 8));
-                        binaryWriter.Write((byte)num);
+                        binaryWriter.Write((byte)(wValue >> 8));
+                        binaryWriter.Write((byte)wValue);
                     }
                     else
                     {
@@ -436,11 +421,11 @@ public class ZENDENIA_CLASS_BASE {
                 {
                     if (isGaoWeiZaiQian)
                     {
-                        uint num2 = (uint)fieldInfo.GetValue(this);
-                        binaryWriter.Write((byte)(num2 >> 24));
-                        binaryWriter.Write((byte)(num2 >> 16));
-                        binaryWriter.Write((byte)(num2 >> 8));
-                        binaryWriter.Write((byte)num2);
+                        uint dwValue = (uint)fieldInfo.GetValue(this);
+                        binaryWriter.Write((byte)(dwValue >> 24));
+                        binaryWriter.Write((byte)(dwValue >> 16));
+                        binaryWriter.Write((byte)(dwValue >> 8));
+                        binaryWriter.Write((byte)dwValue);
                     }
                     else
                     {
@@ -461,84 +446,84 @@ public class ZENDENIA_CLASS_BASE {
                 }
                 else if (fieldInfo.FieldType == typeof(string))
                 {
-                    string[] array2 = fieldInfo.Name.Split(new string[] { "_____" }, StringSplitOptions.None);
-                    if (array2.Length != 2)
+                    string[] arrName = fieldInfo.Name.Split(new string[] { "_____" }, StringSplitOptions.None);
+                    if (arrName.Length != 2)
                     {
                         ZENDENIA.zendeniaShow(true, null);
                         break;
                     }
-                    int num3 = ZENDENIA.parseInt(array2[1]);
-                    string text = (string)fieldInfo.GetValue(this);
-                    if (text == null)
+                    int iLen = ZENDENIA.parseInt(arrName[1]);
+                    string str = (string)fieldInfo.GetValue(this);
+                    if (str == null)
                     {
-                        text = "";
+                        str = "";
                     }
-                    byte[] byteWithStr = ZENDENIA.getByteWithStr(text, fieldInfo.Name.StartsWith("GBK"));
-                    byte[] array3 = new byte[num3];
-                    int num4 = (num3 - 1 > byteWithStr.Length) ? byteWithStr.Length : (num3 - 1);
-                    ZENDENIA.memcpy(array3, byteWithStr, num4, 0, 0);
-                    binaryWriter.Write(array3);
+                    byte[] arrBStr = ZENDENIA.getByteWithStr(str, fieldInfo.Name.StartsWith("GBK"));
+                    byte[] arrBField = new byte[iLen];
+                    int iCopy = (iLen - 1 > arrBStr.Length) ? arrBStr.Length : (iLen - 1);
+                    ZENDENIA.memcpy(arrBField, arrBStr, iCopy, 0, 0);
+                    binaryWriter.Write(arrBField);
                 }
                 else if (fieldInfo.FieldType == typeof(uint[]))
                 {
-                    string[] array4 = fieldInfo.Name.Split(new string[] { "_____" }, StringSplitOptions.None);
-                    if (array4.Length != 2)
+                    string[] arrName = fieldInfo.Name.Split(new string[] { "_____" }, StringSplitOptions.None);
+                    if (arrName.Length != 2)
                     {
                         ZENDENIA.zendeniaShow(true, null);
                         break;
                     }
-                    int num5 = ZENDENIA.parseInt(array4[1]);
-                    uint[] array5 = (uint[])fieldInfo.GetValue(this);
-                    byte[] array6 = new byte[4 * num5];
-                    if (array5 != null)
+                    int iLen = ZENDENIA.parseInt(arrName[1]);
+                    uint[] arrValue = (uint[])fieldInfo.GetValue(this);
+                    byte[] arrBField = new byte[4 * iLen];
+                    if (arrValue != null)
                     {
-                        for (int i = 0; i < array5.Length && i < num5; i++)
+                        for (int i = 0; i < arrValue.Length && i < iLen; i++)
                         {
-                            byte[] bytes = BitConverter.GetBytes(array5[i]);
-                            ZENDENIA.memcpy(array6, bytes, 4, i * 4, 0);
+                            byte[] bytes = BitConverter.GetBytes(arrValue[i]);
+                            ZENDENIA.memcpy(arrBField, bytes, 4, i * 4, 0);
                         }
                     }
-                    binaryWriter.Write(array6);
+                    binaryWriter.Write(arrBField);
                 }
                 else if (fieldInfo.FieldType == typeof(byte[]))
                 {
-                    string[] array7 = fieldInfo.Name.Split(new string[] { "_____" }, StringSplitOptions.None);
-                    if (array7.Length != 2)
+                    string[] arrName = fieldInfo.Name.Split(new string[] { "_____" }, StringSplitOptions.None);
+                    if (arrName.Length != 2)
                     {
                         ZENDENIA.zendeniaShow(true, null);
                         break;
                     }
                     object value = fieldInfo.GetValue(this);
-                    byte[] array10 = new byte[ZENDENIA.parseInt(array7[1])];
+                    byte[] arrBField = new byte[ZENDENIA.parseInt(arrName[1])];
                     if (value != null)
                     {
-                        ZENDENIA.memcpy(array10, (byte[])value, Math.Min(array10.Length, ((byte[])value).Length));
+                        ZENDENIA.memcpy(arrBField, (byte[])value, Math.Min(arrBField.Length, ((byte[])value).Length));
                     }
-                    binaryWriter.Write(array10);
+                    binaryWriter.Write(arrBField);
                 }
                 else if (fieldInfo.FieldType.BaseType == typeof(Array))
                 {
-                    int num6 = 0;
+                    int iLength = 0;
                     Type typeOne = null;
-                    Array arr = this.getArr(fieldInfo.FieldType, fieldInfo.Name, ref num6, ref typeOne);
-                    Array array8 = fieldInfo.GetValue(this) as Array;
-                    if (typeOne != null && typeOne.BaseType == typeof(ZENDENIA_CLASS_BASE) && num6 > 0)
+                    Array arr = getArr(fieldInfo.FieldType, fieldInfo.Name, ref iLength, ref typeOne);
+                    Array arrValue = fieldInfo.GetValue(this) as Array;
+                    if (typeOne != null && typeOne.BaseType == typeof(ZENDENIA_CLASS_BASE) && iLength > 0)
                     {
                         if (arr.Rank == 1)
                         {
                             for (int j = 0; j < arr.Length; j++)
                             {
-                                ZENDENIA_CLASS_BASE zendenia_CLASS_BASE = array8?.GetValue(j) as ZENDENIA_CLASS_BASE;
-                                if (zendenia_CLASS_BASE != null)
+                                ZENDENIA_CLASS_BASE classBase = arrValue?.GetValue(j) as ZENDENIA_CLASS_BASE;
+                                if (classBase != null)
                                 {
-                                    binaryWriter.Write(zendenia_CLASS_BASE.getBytes(isGaoWeiZaiQian));
+                                    binaryWriter.Write(classBase.getBytes(isGaoWeiZaiQian));
                                 }
                                 else
                                 {
-                                    zendenia_CLASS_BASE = (Activator.CreateInstance(typeOne) as ZENDENIA_CLASS_BASE);
-                                    if (zendenia_CLASS_BASE != null)
+                                    classBase = (Activator.CreateInstance(typeOne) as ZENDENIA_CLASS_BASE);
+                                    if (classBase != null)
                                     {
-                                        binaryWriter.Write(new byte[zendenia_CLASS_BASE.getSize()]);
+                                        binaryWriter.Write(new byte[classBase.getSize()]);
                                     }
                                 }
                             }
@@ -549,17 +534,17 @@ public class ZENDENIA_CLASS_BASE {
                             {
                                 for (int l = 0; l < arr.GetLength(1); l++)
                                 {
-                                    ZENDENIA_CLASS_BASE zendenia_CLASS_BASE2 = array8?.GetValue(k, l) as ZENDENIA_CLASS_BASE;
-                                    if (zendenia_CLASS_BASE2 != null)
+                                    ZENDENIA_CLASS_BASE classBase = arrValue?.GetValue(k, l) as ZENDENIA_CLASS_BASE;
+                                    if (classBase != null)
                                     {
-                                        binaryWriter.Write(zendenia_CLASS_BASE2.getBytes(isGaoWeiZaiQian));
+                                        binaryWriter.Write(classBase.getBytes(isGaoWeiZaiQian));
                                     }
                                     else
                                     {
-                                        zendenia_CLASS_BASE2 = (Activator.CreateInstance(typeOne) as ZENDENIA_CLASS_BASE);
-                                        if (zendenia_CLASS_BASE2 != null)
+                                        classBase = (Activator.CreateInstance(typeOne) as ZENDENIA_CLASS_BASE);
+                                        if (classBase != null)
                                         {
-                                            binaryWriter.Write(new byte[zendenia_CLASS_BASE2.getSize()]);
+                                            binaryWriter.Write(new byte[classBase.getSize()]);
                                         }
                                     }
                                 }
@@ -570,22 +555,22 @@ public class ZENDENIA_CLASS_BASE {
                             ZENDENIA.zendeniaShow(true, null);
                         }
                     }
-                    else if (typeOne != null && num6 > 0)
+                    else if (typeOne != null && iLength > 0)
                     {
-                        if (array8 == null)
+                        if (arrValue == null)
                         {
-                            binaryWriter.Write(new byte[num6]);
+                            binaryWriter.Write(new byte[iLength]);
                             continue;
                         }
-                        byte[] array9 = new byte[num6];
-                        GCHandle handleBytes = GCHandle.Alloc(array9, GCHandleType.Pinned);
-                        GCHandle handleArr = GCHandle.Alloc(array8, GCHandleType.Pinned);
-                        IntPtr destination = Marshal.UnsafeAddrOfPinnedArrayElement<byte>(array9, 0);
-                        IntPtr source = Marshal.UnsafeAddrOfPinnedArrayElement(array8, 0);
-                        ZENDENIA.memcpy(destination, source, Math.Min(num6, Buffer.ByteLength(array8)));
+                        byte[] arrBField = new byte[iLength];
+                        GCHandle handleBytes = GCHandle.Alloc(arrBField, GCHandleType.Pinned);
+                        GCHandle handleArr = GCHandle.Alloc(arrValue, GCHandleType.Pinned);
+                        IntPtr destination = Marshal.UnsafeAddrOfPinnedArrayElement<byte>(arrBField, 0);
+                        IntPtr source = Marshal.UnsafeAddrOfPinnedArrayElement(arrValue, 0);
+                        ZENDENIA.memcpy(destination, source, Math.Min(iLength, Buffer.ByteLength(arrValue)));
                         handleArr.Free();
                         handleBytes.Free();
-                        binaryWriter.Write(array9);
+                        binaryWriter.Write(arrBField);
                     }
                     else
                     {
@@ -603,15 +588,15 @@ public class ZENDENIA_CLASS_BASE {
                 }
                 else
                 {
-                    if (!(fieldInfo.FieldType.BaseType == typeof(ZENDENIA_CLASS_BASE)))
+                    if (fieldInfo.FieldType.BaseType != typeof(ZENDENIA_CLASS_BASE))
                     {
                         ZENDENIA.zendeniaShow(true, null);
                         break;
                     }
-                    ZENDENIA_CLASS_BASE zendenia_CLASS_BASE3 = fieldInfo.GetValue(this) as ZENDENIA_CLASS_BASE;
-                    if (zendenia_CLASS_BASE3 != null)
+                    ZENDENIA_CLASS_BASE classBase = fieldInfo.GetValue(this) as ZENDENIA_CLASS_BASE;
+                    if (classBase != null)
                     {
-                        binaryWriter.Write(zendenia_CLASS_BASE3.getBytes(isGaoWeiZaiQian));
+                        binaryWriter.Write(classBase.getBytes(isGaoWeiZaiQian));
                     }
                     else
                     {
@@ -622,82 +607,82 @@ public class ZENDENIA_CLASS_BASE {
         }
         binaryWriter.Close();
         memoryStream.Close();
-        return array;
+        return arrBResult;
     }
 
     public int getSize()
     {
-        int num = 0;
-        foreach (FieldInfo fieldInfo in base.GetType().GetFields())
+        int iSize = 0;
+        foreach (FieldInfo fieldInfo in GetType().GetFields())
         {
             if (!fieldInfo.Name.Contains("_____IGNORE"))
             {
                 if (fieldInfo.FieldType == typeof(byte))
                 {
-                    num++;
+                    iSize++;
                 }
                 else if (fieldInfo.FieldType == typeof(bool))
                 {
-                    num++;
+                    iSize++;
                 }
                 else if (fieldInfo.FieldType == typeof(ushort))
                 {
-                    num += 2;
+                    iSize += 2;
                 }
                 else if (fieldInfo.FieldType == typeof(int))
                 {
-                    num += 4;
+                    iSize += 4;
                 }
                 else if (fieldInfo.FieldType == typeof(uint))
                 {
-                    num += 4;
+                    iSize += 4;
                 }
                 else if (fieldInfo.FieldType == typeof(long))
                 {
-                    num += 8;
+                    iSize += 8;
                 }
                 else if (fieldInfo.FieldType == typeof(float))
                 {
-                    num += 4;
+                    iSize += 4;
                 }
                 else if (fieldInfo.FieldType == typeof(string))
                 {
-                    string[] array = fieldInfo.Name.Split(new string[] { "_____" }, StringSplitOptions.None);
-                    if (array.Length != 2)
+                    string[] arrName = fieldInfo.Name.Split(new string[] { "_____" }, StringSplitOptions.None);
+                    if (arrName.Length != 2)
                     {
                         ZENDENIA.zendeniaShow(true, null);
                         return 0;
                     }
-                    int num2 = ZENDENIA.parseInt(array[1]);
-                    num += num2;
+                    int iLen = ZENDENIA.parseInt(arrName[1]);
+                    iSize += iLen;
                 }
                 else if (fieldInfo.FieldType.BaseType == typeof(Array))
                 {
-                    int num3 = 0;
+                    int iLength = 0;
                     Type typeOne = null;
-                    this.getArr(fieldInfo.FieldType, fieldInfo.Name, ref num3, ref typeOne);
-                    num += num3;
+                    getArr(fieldInfo.FieldType, fieldInfo.Name, ref iLength, ref typeOne);
+                    iSize += iLength;
                 }
                 else if (fieldInfo.FieldType == typeof(sbyte))
                 {
-                    num++;
+                    iSize++;
                 }
                 else if (fieldInfo.FieldType == typeof(double))
                 {
-                    num += 8;
+                    iSize += 8;
                 }
                 else
                 {
-                    if (!(fieldInfo.FieldType.BaseType == typeof(ZENDENIA_CLASS_BASE)))
+                    if (fieldInfo.FieldType.BaseType != typeof(ZENDENIA_CLASS_BASE))
                     {
                         ZENDENIA.zendeniaShow(true, null);
                         return 0;
                     }
-                    ZENDENIA_CLASS_BASE zendenia_CLASS_BASE = Activator.CreateInstance(fieldInfo.FieldType) as ZENDENIA_CLASS_BASE;
-                    num += zendenia_CLASS_BASE.getSize();
+                    ZENDENIA_CLASS_BASE classBase = Activator.CreateInstance(fieldInfo.FieldType) as ZENDENIA_CLASS_BASE;
+                    iSize += classBase.getSize();
                 }
             }
         }
-        return num;
+        return iSize;
     }
 }
