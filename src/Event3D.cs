@@ -20,12 +20,12 @@ public class Event3D : MonoBehaviour, IPointerClickHandler, IEventSystemHandler,
 
     public void OnPointerClick(PointerEventData eventData)
     {
-        if (!this.vUp.Equals(Vector3.zero) && !this.vDown.Equals(Vector3.zero) && Vector2.Distance(this.vUp, this.vDown) < 30f && this.actionOnClick != null)
+        if (!vUp.Equals(Vector3.zero) && !vDown.Equals(Vector3.zero) && Vector2.Distance(vUp, vDown) < 30f && actionOnClick != null)
         {
-            this.actionOnClick();
+            actionOnClick();
         }
-        this.vUp = Vector3.zero;
-        this.vDown = Vector3.zero;
+        vUp = Vector3.zero;
+        vDown = Vector3.zero;
     }
 
     public static Event3D addEvent(GameObject obj, Action actionOnClick)
@@ -50,39 +50,39 @@ public class Event3D : MonoBehaviour, IPointerClickHandler, IEventSystemHandler,
 
     public void OnPointerDown(PointerEventData eventData)
     {
-        ZENDENIA.changeMtColor(base.gameObject, new Color(0.65882355f, 0.65882355f, 0.65882355f));
-        this.vDown = eventData.position;
-        if (this.actionOnDown != null)
+        ZENDENIA.changeMtColor(gameObject, new Color(0.65882355f, 0.65882355f, 0.65882355f));
+        vDown = eventData.position;
+        if (actionOnDown != null)
         {
-            this.actionOnDown();
+            actionOnDown();
         }
     }
 
     public void OnPointerUp(PointerEventData eventData)
     {
-        ZENDENIA.revertMtColor(base.gameObject);
-        this.vUp = eventData.position;
-        if (this.actionOnUp != null)
+        ZENDENIA.revertMtColor(gameObject);
+        vUp = eventData.position;
+        if (actionOnUp != null)
         {
-            this.actionOnUp();
+            actionOnUp();
         }
     }
 
     public void OnPointerEnter(PointerEventData eventData)
     {
-        ZENDENIA.changeMtColor(base.gameObject, new Color(0.78431374f, 0.78431374f, 0.78431374f));
-        if (this.actionOnEnter != null)
+        ZENDENIA.changeMtColor(gameObject, new Color(0.78431374f, 0.78431374f, 0.78431374f));
+        if (actionOnEnter != null)
         {
-            this.actionOnEnter();
+            actionOnEnter();
         }
     }
 
     public void OnPointerExit(PointerEventData eventData)
     {
-        ZENDENIA.revertMtColor(base.gameObject);
-        if (this.actionOnExit != null)
+        ZENDENIA.revertMtColor(gameObject);
+        if (actionOnExit != null)
         {
-            this.actionOnExit();
+            actionOnExit();
         }
     }
 }

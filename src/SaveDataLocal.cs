@@ -41,8 +41,8 @@ public class SaveDataLocal
     {
         try
         {
-            string contents = JsonMapper.ToJson(this.saveData);
-            File.WriteAllText(this.strSavePath, contents);
+            string contents = JsonMapper.ToJson(saveData);
+            File.WriteAllText(strSavePath, contents);
         }
         catch (Exception e)
         {

@@ -144,7 +144,7 @@ public class ZENDENIACameraControlCenter : MonoBehaviour
                             // drag would push further past a limit.
                             if (!(cam.transform.rotation.eulerAngles.x <= fAngleCameraRotateXMin && fMoveY > 0))
                                 if (!(cam.transform.rotation.eulerAngles.x >= fAngleCameraRotateXMax && fMoveY < 0))
-                                    cam.transform.RotateAround(posCenter, base.transform.right
+                                    cam.transform.RotateAround(posCenter, transform.right
                                         , -fMoveY / Screen.height * (fAngleCameraRotateXMax - fAngleCameraRotateXMin));
                             cam.transform.RotateAround(posCenter, Vector3.up
                                     , -(posOneTouchLast.x - Input.mousePosition.x) / Screen.width * 360);
