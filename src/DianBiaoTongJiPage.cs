@@ -363,10 +363,10 @@ public class DianBiaoTongJiPage : MonoBehaviour
             float changdu = (objHengzhou.GetComponent<RectTransform>().sizeDelta.x / listYueFen.Count) / 2;
             // Bar height is the value's share of the axis maximum times a 290-unit plot height,
             // for example 250 / 500 gives 145.
-            float changdu2 = (listShuJu[i] / fltTotel) * 290.0f;
+            float gaodu = (listShuJu[i] / fltTotel) * 290.0f;
 
             item.GetComponent<RectTransform>().sizeDelta = new Vector2(changdu * 2, 53.2f);
-            item.transform.GetChild(0).GetComponent<RectTransform>().sizeDelta = new Vector2(changdu, changdu2);
+            item.transform.GetChild(0).GetComponent<RectTransform>().sizeDelta = new Vector2(changdu, gaodu);
             item.transform.Find("Image").GetComponent<ZhuZhuangMapItem>().strTxtData = listShuJu[i].ToString();
         }
 
